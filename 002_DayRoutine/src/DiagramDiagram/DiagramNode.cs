@@ -388,5 +388,7 @@ namespace DayRoutine
         Percent=4,
         Percent5=5,
         Logaritmic=6,
+        Brightness=7,
+        ColorPreview=8,
     } 
 }
