@@ -1,4 +1,4 @@
-using static RECOVER.Dali;
+using static RECOVER.Models.Dali;
 
 namespace RECOVER.Models
 {

@@ -213,6 +213,7 @@ namespace RECOVER.Models
                     XStepValueNode = buttons[i].EvvarixHcl.EvvarixColor16K.XStepValue,
                     YStepNode = buttons[i].EvvarixHcl.EvvarixColor16K.YStep,
                     YStepValueNode = buttons[i].EvvarixHcl.EvvarixColor16K.YStepValue,
+                    yOffset = 16000,
                     Name = "Node" + 1,
                     X = buttons[i].EvvarixHcl.EvvarixColor16K.ConvertXValue(tempX0, tempX1),
                     Y = buttons[i].EvvarixHcl.EvvarixColor16K.ConvertYValue(16000 - tempY0),
@@ -222,7 +223,6 @@ namespace RECOVER.Models
                     IsEnabled = true,
                     CanvasLeft = 30,
                     CanvasBottom = 10,
-                    yOffset = 16000,
                 };
                 buttons[i].EvvarixHcl.EvvarixColor16K.DiagramNodes.Add(nodeNew);
             }
@@ -1084,7 +1084,7 @@ namespace RECOVER.Models
         }
 
         /// <summary>
-        /// Writes the configuration as filepath + name + ".xal". Returns false after showing the
+        /// Writes the configuration as filepath + name + ".zalbedor". Returns false after showing the
         /// error dialog when anything fails. filepath must end with a separator.
         /// </summary>
         public bool SavetoXmlFile(string nameConfiguration, string filepath, ButtonCommandViewModel[] buttons, ButtonIlluminationViewModel illumination,
@@ -1094,7 +1094,7 @@ namespace RECOVER.Models
             {
                 var savePath = filepath;
                 var saveFileName = nameConfiguration;
-                var fileExtension = ".xal";
+                var fileExtension = ".zalbedor";
                 var concatSavePath = savePath + saveFileName + fileExtension;
 
                 // Caps the follow-up time before it is written. 251 to 261 becomes 250, and 262

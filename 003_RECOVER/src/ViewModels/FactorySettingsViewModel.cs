@@ -117,7 +117,7 @@ namespace RECOVER.ViewModels
             else
             {
                 string title = LanguageManager.GetString("FactorySettings", TranslationSource.Instance.CurrentCulture),
-                    message = LanguageManager.GetString("DeviceIsBackOnFactorySettings", TranslationSource.Instance.CurrentCulture);
+                    message = LanguageManager.GetString("PleaseCheckYourDeviceAndTryAgain", TranslationSource.Instance.CurrentCulture);
 
                 Application.Current.Dispatcher.Invoke(() =>
                 {

@@ -297,8 +297,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent
       set
       {
         _selectedDalIaddressess = value;
-        // The change notification uses the list's name rather than this property's name.
-        NotifyPropertyChanged("DalIaddressess");
+        NotifyPropertyChanged("SelectedDalIaddressess");
         // The sub-address list follows the chosen address, and the selection resets to its first
         // entry. The new address must be non-null and its list non-empty, or this throws.
         DalIsubaddress = _selectedDalIaddressess.DalIsubaddress;
