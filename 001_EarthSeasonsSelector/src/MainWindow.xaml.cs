@@ -39,6 +39,28 @@ namespace EarthSeasonsSelector
             e.Handled = true;
         }
 
+        private DiagramDiagram.DiagramNode _draggedNode;
+
+        private void Node_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            _draggedNode = (DiagramDiagram.DiagramNode)((FrameworkElement)sender).DataContext;
+            YearCanvas.CaptureMouse();
+            e.Handled = true;
+        }
+
+        private void YearCanvas_MouseMove(object sender, MouseEventArgs e)
+        {
+            if (_draggedNode == null || !(DataContext is DrViewModel viewModel)) return;
+            var position = e.GetPosition(YearCanvas);
+            viewModel.MoveNode(_draggedNode, position.X, position.Y);
+        }
+
+        private void YearCanvas_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            _draggedNode = null;
+            YearCanvas.ReleaseMouseCapture();
+        }
+
         private void Diagram_MouseLeave(object sender, MouseEventArgs e)
         {
             // Leaving the panel always restores 1.0 scale.

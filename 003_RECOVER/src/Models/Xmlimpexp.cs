@@ -271,7 +271,7 @@ namespace RECOVER.Models
                 {
                     buttons[i].DayRoutine.Dn.LightSensorDependence = false;
                     buttons[i].DayRoutine.Dn.LuxOrLumens = "lumen";
-                    buttons[i].DayRoutine.Dn.UCData[0].ChangeYAxisData(TypeOfYData.Lumens);
+                    buttons[i].DayRoutine.Dn.UCData[0].ChangeYAxisData(TypeOfYData.Lumen);
                     buttons[i].DayRoutine.Df.UCData.YaxisNumLevels = 200;
                     buttons[i].DayRoutine.Df.UCData.YaxisMaxValue = 20000;
                 }

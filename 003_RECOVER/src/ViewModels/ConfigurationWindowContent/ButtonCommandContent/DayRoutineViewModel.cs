@@ -2,7 +2,7 @@ using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
 using RECOVER.Infrastructure;
 using RECOVER.Models;
-using RECOVER.Models.GlobalList;
+using static RECOVER.Models.GlobalList;
 using RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.DayRoutineContent;
 using RECOVER.Views.ConfigurationWindowContent.ButtonCommandContent;
 using System;

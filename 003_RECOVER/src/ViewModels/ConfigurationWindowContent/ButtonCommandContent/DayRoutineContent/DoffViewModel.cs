@@ -546,7 +546,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
                 }
                 else
                 {
-                    UCData.ChangeYAxisData(TypeOfYData.Lum);
+                    UCData.ChangeYAxisData(TypeOfYData.Lumen);
                     DoffEonSensorDependenceSensorMaxValue =
                         Convert.ToInt32(UCData.YaxisMaxValue);
                     DoffEonSensorDependenceSensorStep = 100;

@@ -185,7 +185,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
             UCData[4].ColorTopMidOffset = 0.66;
             UCData[4].ColorBotMidOffset = 0.33;
             UCData[4].ColorBotOffset = 0;
-            UCData[3].ColorTopTop = GlobalVars.Percent6600DiagramBackgroundTop;
+            UCData[4].ColorTopTop = GlobalVars.PercentBlueDiagramBackgroundTop;
             UCData[4].ColorTop = GlobalVars.PercentBlueDiagramBackgroundTop;
             UCData[4].ColorTopMid = GlobalVars.PercentBlueDiagramBackgroundTop;
             UCData[4].ColorBotMid = GlobalVars.PercentBlueDiagramBackgroundTop;

@@ -1,0 +1,19 @@
+using MahApps.Metro.Controls;
+using RECOVER.Infrastructure;
+
+namespace RECOVER.Views.ConfigurationWindowContent.ButtonCommandContent
+{
+    /// <summary> Asks the name a day-routine profile is saved under </summary>
+    public partial class ProfileRenameWindow : MetroWindow
+    {
+        public ProfileRenameWindow()
+        {
+            InitializeComponent();
+            Loaded += (s, e) =>
+            {
+                if (DataContext is ICloseableT closeable)
+                    closeable.RequeRequestClosestCloseEventArgs += (_, __) => Close();
+            };
+        }
+    }
+}
