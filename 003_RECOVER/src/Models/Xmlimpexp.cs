@@ -503,16 +503,12 @@ namespace RECOVER.Models
                 var xmlDoc = XDocument.Load(filePath);
                 if (xmlDoc.Descendants("Infos").Descendants("FileVersion").Any())
                 {
-                    var stringFileVersion = from c in xmlDoc.Descendants("Infos")
-                                            select new
-                                            {
-                                                FileVersion = c.Element("FileVersion").Value
-                                            };
-
-                    // With several Infos elements, the last FileVersion wins.
-                    foreach (var recoverConfigurationInfos in stringFileVersion)
+                    // With several Infos elements, the last FileVersion wins. A plain loop, not a
+                    // query: the class's shared lambdas name WPF windows, which the listing of
+                    // files has no need to load.
+                    foreach (var infos in xmlDoc.Descendants("Infos"))
                     {
-                        sFileVersion = recoverConfigurationInfos.FileVersion;
+                        sFileVersion = infos.Element("FileVersion").Value;
                     }
                 }
                 else

@@ -1,0 +1,18 @@
+using MahApps.Metro.Controls;
+using RECOVER.Infrastructure;
+
+namespace RECOVER.Views
+{
+    /// <summary> Dialog of its view model; closes when the view model asks </summary>
+    public partial class FactorySettings : MetroWindow
+    {
+        public FactorySettings()
+        {
+            InitializeComponent();
+            Loaded += (s, e) =>
+            {
+                if (DataContext is ICloseableT closeable) closeable.RequeRequestClosestCloseEventArgs += (_, __) => Close();
+            };
+        }
+    }
+}

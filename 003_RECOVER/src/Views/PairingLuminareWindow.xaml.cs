@@ -1,0 +1,18 @@
+using MahApps.Metro.Controls;
+using RECOVER.Infrastructure;
+
+namespace RECOVER.Views
+{
+    /// <summary> Dialog of its view model; closes when the view model asks </summary>
+    public partial class PairingLuminareWindow : MetroWindow
+    {
+        public PairingLuminareWindow()
+        {
+            InitializeComponent();
+            Loaded += (s, e) =>
+            {
+                if (DataContext is ICloseable closeable) closeable.RequestClose += (_, __) => Close();
+            };
+        }
+    }
+}
