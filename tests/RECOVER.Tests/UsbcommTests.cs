@@ -66,11 +66,13 @@ namespace RECOVER.Tests
         {
             _uc.RenameDevice("hid-1", "Room 12");
             _uc.SendCommissionCommand(2, "hid-1");
+            _device.Configuration = new byte[] { 1, 2, 3 };
 
             Assert.True(_uc.SetDeviceFactorySettings("hid-1"));
 
             Assert.Equal("", _device.Name);
             Assert.Empty(_device.CommissionedGroups);
+            Assert.False(_uc.ReadDataFromUsbDevice("hid-1", Path.GetTempPath(), Guid.NewGuid().ToString(), "3.0"));
         }
 
         [Fact]

@@ -272,7 +272,9 @@ namespace RECOVER.Models
         {
             Status("ProgressReadingConfiguration", 0);
             byte[] configuration = null;
-            var success = Session(path, stream => (configuration = ReceiveBlocks(stream, SubAddressConfiguration)) != null);
+            // A device that holds no configuration gives no file: an empty one would never be listed.
+            var success = Session(path, stream => (configuration = ReceiveBlocks(stream, SubAddressConfiguration)) != null
+                                                  && configuration.Length > 0);
             if (success) File.WriteAllBytes(folder + fileName + ".zalbedor", configuration);
             return Done(success);
         }
