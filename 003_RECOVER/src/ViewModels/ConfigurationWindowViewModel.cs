@@ -122,7 +122,6 @@ namespace RECOVER.ViewModels
         /// </summary>
         private void RefreshButtons()
         {
-            if (Buttons.Any(b => b == null)) return;
             foreach (var button in Buttons)
             {
                 button.IsActiveView = button == CurrentPageViewModel;
@@ -164,7 +163,7 @@ namespace RECOVER.ViewModels
             var active = ColorOf(ButtonIllumination.SelectedColorAD);
             var inactive = ColorOf(ButtonIllumination.SelectedColorID);
             ButtonMiddle.IlluminationColorBinding = active;
-            foreach (var button in Buttons.Where(b => b != null))
+            foreach (var button in Buttons)
                 button.IlluminationColorBinding = button.SelectUserControl != button.Empty ? active : inactive;
         }
 
