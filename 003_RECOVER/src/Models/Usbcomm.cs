@@ -175,7 +175,7 @@ namespace RECOVER.Models
                     {
                         if (Request(stream, InstanceWrite, SubAddressRtc, (byte)(row + 1), dst[row].Select(v => (byte)v).ToArray()) == null)
                             return false;
-                        ReportProgress = ((row + 1) * 100 / dst.Length);
+                        ReportProgress = (row + 1) * 100 / dst.Length;
                     }
                     return true;
                 });
@@ -194,7 +194,7 @@ namespace RECOVER.Models
                         var values = Request(stream, InstanceRead, SubAddressRtc, (byte)(row + 1), null);
                         if (values == null) return false;
                         table[row] = values.Select(b => (int)b).ToArray();
-                        ReportProgress = ((row + 1) * 100 / 6);
+                        ReportProgress = (row + 1) * 100 / 6;
                     }
                     return true;
                 });
@@ -300,7 +300,7 @@ namespace RECOVER.Models
                 data[1] = (byte)(i >> 8);
                 Array.Copy(content, i * BlockLength, data, 2, Math.Min(BlockLength, content.Length - i * BlockLength));
                 if (Request(stream, InstanceWrite, subAddress, CommandTransferBlock, data) == null) return false;
-                ReportProgress = ((i + 1) * 100 / blocks);
+                ReportProgress = (i + 1) * 100 / blocks;
             }
             return Request(stream, InstanceWrite, subAddress, CommandTransferEnd, BitConverter.GetBytes(Checksum(content))) != null;
         }
@@ -316,7 +316,7 @@ namespace RECOVER.Models
                 var block = Request(stream, InstanceRead, subAddress, CommandTransferBlock, new[] { (byte)i, (byte)(i >> 8) });
                 if (block == null || block[0] != (byte)i || block[1] != (byte)(i >> 8)) return null;
                 Array.Copy(block, 2, content, i * BlockLength, Math.Min(BlockLength, content.Length - i * BlockLength));
-                ReportProgress = ((i + 1) * 100 / blocks);
+                ReportProgress = (i + 1) * 100 / blocks;
             }
             var end = Request(stream, InstanceRead, subAddress, CommandTransferEnd, null);
             return end != null && BitConverter.ToUInt32(end, 0) == Checksum(content) ? content : null;
