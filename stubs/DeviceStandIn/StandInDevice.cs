@@ -49,7 +49,8 @@ namespace DeviceStandIn
         public List<byte> Errors { get; } = new List<byte>();
         public int[][] DaylightSavingTable { get; private set; } = EmptyTable();
         public byte Weekday { get; private set; }
-        public byte[] Configuration { get; set; } = new byte[0];
+        /// <summary> The configuration records by kind, index and field (see Usbcomm's configuration image) </summary>
+        public SortedDictionary<int, byte[]> Records { get; } = new SortedDictionary<int, byte[]>();
         public List<int> CommissionedGroups { get; } = new List<int>();
         /// <summary> When false the device takes reports but never answers </summary>
         public bool Answering { get; set; } = true;
@@ -109,7 +110,7 @@ namespace DeviceStandIn
                         if (BootloaderMode || data.Any(b => b != 0xFF)) return null;
                         Name = "";
                         DaylightSavingTable = EmptyTable();
-                        Configuration = new byte[0];
+                        Records.Clear();
                         CommissionedGroups.Clear();
                         Errors.Clear();
                         return ack;
@@ -205,23 +206,41 @@ namespace DeviceStandIn
             });
         }
 
+        /// <summary> The configuration comes as an image of records: kind, index, field, length
+        /// (two bytes) and content. A record cut off refuses the whole image. </summary>
         private byte[] ConfigurationTransfer(byte instance, byte command, byte[] data)
         {
-            if (instance == Write) return Receive(command, data, content => Configuration = content);
+            if (instance == Write) return Receive(command, data, StoreRecords);
+            var image = Records.SelectMany(r => new[] { (byte)(r.Key >> 16), (byte)(r.Key >> 8), (byte)r.Key, (byte)r.Value.Length, (byte)(r.Value.Length >> 8) }
+                .Concat(r.Value)).ToArray();
             switch (command)
             {
-                case 0x01: return BitConverter.GetBytes(Configuration.Length);
+                case 0x01: return BitConverter.GetBytes(image.Length);
                 case 0x02:
                     var index = data[0] | data[1] << 8;
                     var block = new byte[58];
                     block[0] = data[0];
                     block[1] = data[1];
-                    if (index * 56 < Configuration.Length)
-                        Array.Copy(Configuration, index * 56, block, 2, Math.Min(56, Configuration.Length - index * 56));
+                    if (index * 56 < image.Length)
+                        Array.Copy(image, index * 56, block, 2, Math.Min(56, image.Length - index * 56));
                     return block;
-                case 0x03: return BitConverter.GetBytes(Configuration.Aggregate(0u, (s, b) => s + b));
+                case 0x03: return BitConverter.GetBytes(image.Aggregate(0u, (s, b) => s + b));
             }
             return null;
+        }
+
+        private void StoreRecords(byte[] image)
+        {
+            var records = new Dictionary<int, byte[]>();
+            for (var i = 0; i < image.Length;)
+            {
+                var length = i + 5 > image.Length ? int.MaxValue : image[i + 3] | image[i + 4] << 8;
+                if (length > image.Length - i - 5) throw new IOException("Configuration record cut off");
+                records[image[i] << 16 | image[i + 1] << 8 | image[i + 2]] = image.Skip(i + 5).Take(length).ToArray();
+                i += 5 + length;
+            }
+            Records.Clear();
+            foreach (var record in records) Records.Add(record.Key, record.Value);
         }
     }
 

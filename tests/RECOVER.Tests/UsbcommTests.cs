@@ -66,13 +66,13 @@ namespace RECOVER.Tests
         {
             _uc.RenameDevice("hid-1", "Room 12");
             _uc.SendCommissionCommand(2, "hid-1");
-            _device.Configuration = new byte[] { 1, 2, 3 };
+            Assert.True(_uc.WriteConfiguration("hid-1", new DeviceConfiguration()));
 
             Assert.True(_uc.SetDeviceFactorySettings("hid-1"));
 
             Assert.Equal("", _device.Name);
             Assert.Empty(_device.CommissionedGroups);
-            Assert.False(_uc.ReadDataFromUsbDevice("hid-1", Path.GetTempPath(), Guid.NewGuid().ToString(), "3.0"));
+            Assert.Null(_uc.ReadConfiguration("hid-1"));
         }
 
         [Fact]
@@ -134,24 +134,77 @@ namespace RECOVER.Tests
         }
 
         [Fact]
-        public void ConfigurationWrittenToTheDeviceIsReadBackAsTheSameFile()
+        public void ConfigurationWrittenToTheDeviceIsReadBackTheSame()
         {
-            var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()) + Path.DirectorySeparatorChar;
-            Directory.CreateDirectory(folder);
-            try
+            var group3 = Dali.DalIaddressess[1];
+            var written = new DeviceConfiguration
             {
-                var content = Enumerable.Range(0, 1000).Select(i => (byte)(i * 7)).ToArray();
-                File.WriteAllBytes(folder + "Ward.zalbedor", content);
-
-                Assert.True(_uc.WriteDataToUsbDevice("hid-1", "3.0", folder, "Ward.zalbedor"));
-                Assert.True(_uc.ReadDataFromUsbDevice("hid-1", folder, "Ward back", "3.0"));
-
-                Assert.Equal(content, File.ReadAllBytes(folder + "Ward back.zalbedor"));
-            }
-            finally
+                Colors = new ButtonColors { LedColorActiveBrightRed = 255, LedColorStandbyDarkBlue = 201 },
+                Intensities = new[] { 100, 40, 80, 10 },
+                DayNightThreshold = 300,
+                DayPeriod = new[] { 7, 5, 19, 30 },
+                GeneralSettings = new[] { 100, 50, 275, 20, 3 },
+                GeneralFlags = new[] { true, false, true },
+                EarthSeasonsEnabled = true,
+                SeasonDates = Enumerable.Range(1, 6).Select(m => new DateTime(2024, 2 * m, m)).ToList(),
+                Latitude = 52.52,
+                Longitude = 13.405,
+                Country = "Germany",
+                City = "Berlin",
+                TunableWhiteEnabled = true,
+                TunableWhiteLevels = Enumerable.Range(0, 36).ToArray(),
+                AddressWW = 0x9C,
+                AddressCW = 0x9E
+            };
+            written.DayRoutines.Add(new DayRoutineVariableBox
             {
-                Directory.Delete(folder, true);
-            }
+                ButtonNumber = 3, Mode = true, LightSensrDependece = true, DayRoutineValuebuttonname = "Day", DayRoutineIcon = "sun",
+                DataPoints = Enumerable.Range(0, 5).SelectMany(c => new[] { "00:00:00; 07:30:00; 1.00:00:00", c == 0 ? "0; 600; 1200" : "0; " + (20 * c) + "; 0" }).ToList()
+            });
+            written.DayRoutines.Add(new DayRoutineVariableBox
+            {
+                ButtonNumber = 5, Mode = false, LightSensrDependece = false, DayRoutineValuebuttonname = "Evening", DayRoutineIcon = "moon",
+                DataPoints = new[] { "00:00:00; 18:00:00; 1.00:00:00", "2000; 20000; 100", "40", "30", "20", "10" }.ToList()
+            });
+            written.DaliCommands.Add(new DalIcommandVariableBox
+            {
+                ButtonNumber = 1, DayRoutineValuebuttonname = "Hall", DayRoutineIcon = "lamp",
+                SelectedDalIaddressess = group3, SelectedDalIsubaddress = group3.DalIsubaddress[3],
+                SelectCommandX1 = Dali.Xsource[0], CommandX1Text = "200", SelectCommandX2 = Dali.Xsource[1], CommandX2Text = "",
+                SelectCommandY1 = Dali.Y1Source[0], Data0 = 5, Data1 = 2
+            });
+            written.ExaminationLights.Add(new ExaminationLightVariableBox
+            {
+                ButtonNumber = 2, ExaminationLightLight = 4, ExaminationLightValue = 80, Data0 = 1, Data1 = 128,
+                ExaminationLightValuebuttonname = "Exam", ExaminationLightValueIcon = "exam"
+            });
+            written.EvvarixHcls.Add(new EvvarixHclVariableBox
+            {
+                ButtonNumber = 12, EvvarixHclValuebuttonname = "HCL", EvvarixHclIcon = "",
+                DataPointsBrithness = new[] { "00:00:00; 1.00:00:00", "100; 50" }.ToList(),
+                DataPointsColor = new[] { "00:00:00; 12:00:00; 1.00:00:00", "2700; 6500; 2700" }.ToList()
+            });
+
+            Assert.True(_uc.WriteConfiguration("hid-1", written));
+            var read = _uc.ReadConfiguration("hid-1");
+
+            Assert.Equal(written.ToRecords(), read.ToRecords());
+            Assert.Equal(new[] { 3, 5 }, read.DayRoutines.Select(d => d.ButtonNumber));
+            Assert.Equal(written.DayRoutines.Select(d => d.DataPoints), read.DayRoutines.Select(d => d.DataPoints));
+            Assert.Equal(new[] { true, false }, read.DayRoutines.Select(d => d.Mode));
+            Assert.Equal("Evening", read.DayRoutines[1].DayRoutineValuebuttonname);
+            var dali = Assert.Single(read.DaliCommands);
+            Assert.Same(group3.DalIsubaddress[3], dali.SelectedDalIsubaddress);
+            Assert.Equal(new[] { "Direct arc power", "Off", "Up" }, new[] { dali.SelectCommandX1, dali.SelectCommandX2, dali.SelectCommandY1 }.Select(c => c.DalIcommandName));
+            Assert.Null(dali.SelectCommandY2);
+            Assert.Equal(new[] { "200", "" }, new[] { dali.CommandX1Text, dali.CommandX2Text });
+            Assert.Equal(128, Assert.Single(read.ExaminationLights).Data1);
+            Assert.Equal(written.EvvarixHcls[0].DataPointsColor, Assert.Single(read.EvvarixHcls).DataPointsColor);
+            Assert.Equal(201, read.Colors.LedColorStandbyDarkBlue);
+            Assert.Equal(written.SeasonDates, read.SeasonDates);
+            Assert.Equal("Berlin", read.City);
+            Assert.Equal(written.TunableWhiteLevels, read.TunableWhiteLevels);
+            Assert.Equal(new[] { 100, 50, 275, 20, 3 }, read.GeneralSettings);
         }
 
         [Fact]

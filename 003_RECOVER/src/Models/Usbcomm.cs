@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Windows;
 using HidSharp;
 using RECOVER.Infrastructure;
+using RECOVER.ViewModels;
 
 namespace RECOVER.Models
 {
@@ -260,32 +262,48 @@ namespace RECOVER.Models
             return Done(success);
         }
 
-        /// <summary> Saves the device's configuration beside the others, named after the date </summary>
+        /// <summary> Saves the device's configuration beside the others, named after the date; the
+        /// file is made through the configuration view models, on the UI thread </summary>
         private bool BackupConfiguration(string path, string fw)
         {
-            return ReadDataFromUsbDevice(path, GlobalVars.ConfigurationSourcePath,
-                "Backup " + DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss"), fw);
+            return Application.Current.Dispatcher.Invoke(() => ReadDataFromUsbDevice(path, GlobalVars.ConfigurationSourcePath,
+                "Backup " + DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss"), fw));
         }
 
-        /// <summary> Reads the configuration the device holds into folder + fileName + ".zalbedor" </summary>
+        /// <summary> Reads the configuration the device holds into folder + fileName + ".zalbedor";
+        /// runs on the UI thread, where the configuration view models live </summary>
         public bool ReadDataFromUsbDevice(string path, string folder, string fileName, string fw)
         {
-            Status("ProgressReadingConfiguration", 0);
-            byte[] configuration = null;
-            // A device that holds no configuration gives no file: an empty one would never be listed.
-            var success = Session(path, stream => (configuration = ReceiveBlocks(stream, SubAddressConfiguration)) != null
-                                                  && configuration.Length > 0);
-            if (success) File.WriteAllBytes(folder + fileName + ".zalbedor", configuration);
-            return Done(success);
+            var configuration = ReadConfiguration(path);
+            return configuration != null && new ConfigurationWindowViewModel().SaveDeviceConfiguration(configuration, folder, fileName);
         }
 
-        /// <summary> Sends the configuration file folder + fileName to the device </summary>
+        /// <summary> Sends the configuration file folder + fileName to the device, read as the
+        /// editor reads it; runs on the UI thread </summary>
         public bool WriteDataToUsbDevice(string path, string fw, string folder, string fileName)
         {
             if (!File.Exists(folder + fileName)) return false;
-            var configuration = File.ReadAllBytes(folder + fileName);
+            var editor = new ConfigurationWindowViewModel { ConfigurationProfilePath = folder, ConfigurationProfileName = fileName };
+            editor.Load();
+            return WriteConfiguration(path, editor.ToDeviceConfiguration());
+        }
+
+        /// <summary> Sends the records of the configuration </summary>
+        public bool WriteConfiguration(string path, DeviceConfiguration configuration)
+        {
+            var records = configuration.ToRecords();
             Status("ProgressWritingConfiguration", 0);
-            return Done(Session(path, stream => SendBlocks(stream, SubAddressConfiguration, configuration)));
+            return Done(Session(path, stream => SendBlocks(stream, SubAddressConfiguration, records)));
+        }
+
+        /// <summary> The configuration the device holds; null when it holds none or can't be read </summary>
+        public DeviceConfiguration ReadConfiguration(string path)
+        {
+            Status("ProgressReadingConfiguration", 0);
+            byte[] records = null;
+            var success = Session(path, stream => (records = ReceiveBlocks(stream, SubAddressConfiguration)) != null
+                                                  && records.Length > 0);
+            return Done(success) ? DeviceConfiguration.FromRecords(records) : null;
         }
 
         private bool SendBlocks(HidStream stream, byte subAddress, byte[] content)

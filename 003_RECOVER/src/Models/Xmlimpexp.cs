@@ -1355,7 +1355,7 @@ namespace RECOVER.Models
         /// "; ". The load reads these by position, not by element name. The items are built as
         /// XElement enumerates them, and the shared fields are reset before each use.
         /// </summary>
-        private IEnumerable<XElement> GetArraySequenceDiagramEvvarixHclBrithness(ButtonCommandViewModel[] demo, int i)
+        public IEnumerable<XElement> GetArraySequenceDiagramEvvarixHclBrithness(ButtonCommandViewModel[] demo, int i)
         {
             _time0 = "";
             for (var p = 0; p < demo[i].EvvarixHcl.EvvarixBrithness.DiagramNodes.Count; p++)
@@ -1380,7 +1380,7 @@ namespace RECOVER.Models
             }
             yield return new XElement("Value" + 1, _value0);
         }
-        private IEnumerable<XElement> GetArraySequenceDiagramEvvarixHclColor(ButtonCommandViewModel[] demo, int i)
+        public IEnumerable<XElement> GetArraySequenceDiagramEvvarixHclColor(ButtonCommandViewModel[] demo, int i)
         {
             _time0 = "";
             for (var p = 0; p < demo[i].EvvarixHcl.EvvarixColor16K.DiagramNodes.Count; p++)
@@ -1407,7 +1407,7 @@ namespace RECOVER.Models
         /// Static routine layout: Row0 is times, Row1 is values, and Row2 to Row5 are the four
         /// slider values. The load reads entries 2 to 5 as the sliders in this order.
         /// </summary>
-        private IEnumerable<XElement> GetArraySequenceDayRoutineDf(ButtonCommandViewModel[] demo, int i)
+        public IEnumerable<XElement> GetArraySequenceDayRoutineDf(ButtonCommandViewModel[] demo, int i)
         {
             _time0 = "";
             for (var p = 0; p < demo[i].DayRoutine.Df.UCData.DiagramNodes.Count; p++)
@@ -1439,7 +1439,7 @@ namespace RECOVER.Models
         /// curves 0 to 4, which gives ten rows. The load splits them back into even and odd
         /// entries.
         /// </summary>
-        private IEnumerable<XElement> GetArraySequenceDayRoutineDn(ButtonCommandViewModel[] demo, int i)
+        public IEnumerable<XElement> GetArraySequenceDayRoutineDn(ButtonCommandViewModel[] demo, int i)
         {
             _time0 = "";
             for (var p = 0; p < demo[i].DayRoutine.Dn.UCData[0].DiagramNodes.Count; p++)
