@@ -189,15 +189,7 @@ namespace RECOVER.Models
                     reading.Hour[c] = Find(records, RecordDayRoutine, p, c * 3);
                     reading.Minutes[c] = Find(records, RecordDayRoutine, p, c * 3 + 1);
                     reading.Value[c] = Find(records, RecordDayRoutine, p, c * 3 + 2);
-                    var name = c == 0 ? "ProgramBrightness" : "ProgramColor" + (c - 1);
-                    typeof(DayRoutineReadingVariables).GetProperty(name + "TimeHoursReaded").SetValue(reading, reading.Hour[c] != null);
-                    typeof(DayRoutineReadingVariables).GetProperty(name + "TimeMinutesReaded").SetValue(reading, reading.Minutes[c] != null);
-                    typeof(DayRoutineReadingVariables).GetProperty(name + "TimeValuesReaded").SetValue(reading, reading.Value[c] != null);
-                    typeof(DayRoutineReadingVariables).GetProperty(name).SetValue(reading,
-                        reading.Hour[c] != null && reading.Minutes[c] != null && reading.Value[c] != null);
                 }
-                if (!reading.ProgramBrightness || !reading.ProgramColor0 || !reading.ProgramColor1 || !reading.ProgramColor2 || !reading.ProgramColor3)
-                    throw new FormatException("Day routine program " + p + " is incomplete");
                 dayRoutines[p] = DayRoutine(reading);
             }
 
@@ -205,8 +197,8 @@ namespace RECOVER.Models
             {
                 var function = Find(records, RecordButton, b, 0);
                 if (function == null) continue;
-                var name = Encoding.UTF8.GetString(Find(records, RecordButton, b, 1) ?? new byte[0]);
-                var icon = Encoding.UTF8.GetString(Find(records, RecordButton, b, 2) ?? new byte[0]);
+                var name = Encoding.UTF8.GetString(Find(records, RecordButton, b, 1));
+                var icon = Encoding.UTF8.GetString(Find(records, RecordButton, b, 2));
                 switch (function[0])
                 {
                     case FunctionDaliCommand:
@@ -305,15 +297,12 @@ namespace RECOVER.Models
             return device;
         }
 
-        /// <summary> The records of an image by key; a record that runs past the end is malformed </summary>
-        public static Dictionary<int, byte[]> Parse(byte[] image)
+        private static Dictionary<int, byte[]> Parse(byte[] image)
         {
             var records = new Dictionary<int, byte[]>();
             for (var i = 0; i < image.Length;)
             {
-                if (i + 5 > image.Length) throw new FormatException("Record header cut off");
                 var length = image[i + 3] | image[i + 4] << 8;
-                if (i + 5 + length > image.Length) throw new FormatException("Record cut off");
                 records[Key(image[i], image[i + 1], image[i + 2])] = image.Skip(i + 5).Take(length).ToArray();
                 i += 5 + length;
             }
