@@ -80,7 +80,8 @@ namespace RECOVER.Models
             var programs = new Usbconfiguration();
             for (var p = 0; p < Programs; p++)
             {
-                var general = (byte[])Program(programs, p, "GeneralConfigSettings").Clone();
+                // A copy: the getter hands out the default table shared by every unset program.
+                var general = ((byte[])Program(p, "GeneralConfigSettings").GetValue(programs)).ToArray();
                 if (p < DayRoutines.Count)
                 {
                     var box = DayRoutines[p];
@@ -90,13 +91,7 @@ namespace RECOVER.Models
                         var times = box.Mode ? box.DataPoints[2 * c] : c == 0 ? box.DataPoints[0] : "00:00:00; 1.00:00:00";
                         var values = box.Mode ? box.DataPoints[2 * c + 1] : c == 0 ? box.DataPoints[1] : box.DataPoints[1 + c] + "; " + box.DataPoints[1 + c];
                         var step = c > 0 ? 1 : box.LightSensrDependece ? LuxStep : LumenStep;
-                        var minutes = Minutes(times);
-                        var curve = new[]
-                        {
-                            minutes.Select(m => (byte)(m / 60)).ToArray(),
-                            minutes.Select(m => (byte)(m % 60)).ToArray(),
-                            Values(values).Select(v => (byte)Math.Round(v / step)).ToArray()
-                        };
+                        var curve = HoursAndMinutes(times).Concat(new[] { Values(values).Select(v => (byte)Math.Round(v / step)).ToArray() }).ToArray();
                         // The brightness arrays carry the program being sent.
                         var names = c == 0
                             ? new[] { "DayRoutineBrightnessTimeH", "DayRoutineBrightnessTimeM", "DayRoutineBrightnessValueY" }
@@ -104,7 +99,7 @@ namespace RECOVER.Models
                         for (var part = 0; part < 3; part++)
                         {
                             typeof(Usbconfiguration).GetProperty(names[part]).SetValue(programs, curve[part]);
-                            records[Key(RecordDayRoutine, p, c * 3 + part)] = (byte[])typeof(Usbconfiguration).GetProperty(names[part]).GetValue(programs);
+                            records[Key(RecordDayRoutine, p, c * 3 + part)] = curve[part];
                         }
                     }
                     // 3 enabled, 4 dynamic, 5 light sensor dependence, 6 button; the rest as the default table has it
@@ -115,8 +110,8 @@ namespace RECOVER.Models
                     records[Key(RecordButton, box.ButtonNumber, 0)] = new[] { FunctionDayRoutine, (byte)p };
                     Name(records, box.ButtonNumber, box.DayRoutineValuebuttonname, box.DayRoutineIcon);
                 }
-                typeof(Usbconfiguration).GetProperty("DayRoutineProgram" + p + "GeneralConfigSettings").SetValue(programs, general);
-                records[Key(RecordDayRoutine, p, 15)] = Program(programs, p, "GeneralConfigSettings");
+                Program(p, "GeneralConfigSettings").SetValue(programs, general);
+                records[Key(RecordDayRoutine, p, 15)] = general;
             }
 
             foreach (var box in DaliCommands)
@@ -139,9 +134,9 @@ namespace RECOVER.Models
                 var curves = new[] { box.DataPointsBrithness, box.DataPointsColor };
                 for (var c = 0; c < 2; c++)
                 {
-                    var minutes = Minutes(curves[c][0]);
-                    records[Key(RecordButton, box.ButtonNumber, 3 + 3 * c)] = minutes.Select(m => (byte)(m / 60)).ToArray();
-                    records[Key(RecordButton, box.ButtonNumber, 4 + 3 * c)] = minutes.Select(m => (byte)(m % 60)).ToArray();
+                    var times = HoursAndMinutes(curves[c][0]);
+                    records[Key(RecordButton, box.ButtonNumber, 3 + 3 * c)] = times[0];
+                    records[Key(RecordButton, box.ButtonNumber, 4 + 3 * c)] = times[1];
                     records[Key(RecordButton, box.ButtonNumber, 5 + 3 * c)] = Words(Values(curves[c][1]).Select(v => (int)Math.Round(v)).ToArray());
                 }
             }
@@ -327,9 +322,9 @@ namespace RECOVER.Models
             };
         }
 
-        private static byte[] Program(Usbconfiguration programs, int p, string name)
+        private static System.Reflection.PropertyInfo Program(int p, string name)
         {
-            return (byte[])typeof(Usbconfiguration).GetProperty("DayRoutineProgram" + p + name).GetValue(programs);
+            return typeof(Usbconfiguration).GetProperty("DayRoutineProgram" + p + name);
         }
 
         private static void Name(IDictionary<int, byte[]> records, int button, string name, string icon)
@@ -348,10 +343,11 @@ namespace RECOVER.Models
             return records.TryGetValue(Key(kind, index, field), out var content) ? content : null;
         }
 
-        /// <summary> Minutes of the day of "hh:mm:ss" times joined by ';'; "1.00:00:00" is 24:00 </summary>
-        private static int[] Minutes(string times)
+        /// <summary> Hours and minutes of "hh:mm:ss" times joined by ';'; "1.00:00:00" is 24:00 </summary>
+        private static byte[][] HoursAndMinutes(string times)
         {
-            return times.Split(';').Select(t => (int)TimeSpan.Parse(t.Trim(), CultureInfo.InvariantCulture).TotalMinutes).ToArray();
+            var minutes = times.Split(';').Select(t => (int)TimeSpan.Parse(t.Trim(), CultureInfo.InvariantCulture).TotalMinutes).ToArray();
+            return new[] { minutes.Select(m => (byte)(m / 60)).ToArray(), minutes.Select(m => (byte)(m % 60)).ToArray() };
         }
 
         private static string Times(byte[] hours, byte[] minutes)
