@@ -11,8 +11,8 @@ namespace EarthSeasonsSelector
     /// <summary>
     /// View model of the year diagram (dr.xaml): the year as a circle, 1 January at the top and
     /// running clockwise. Node 0 is the centre; nodes 1 to 6 are the season dates on the circle,
-    /// each joined to the centre, so the circle falls into six seasons whose lengths are the pie
-    /// data. Dragging a date node moves it along the circle and changes its date.
+    /// each joined to the centre, so the circle falls into six seasons. Dragging a date node moves
+    /// it along the circle and changes its date.
     /// </summary>
     public class DrViewModel : ViewModelBase
     {
@@ -45,8 +45,6 @@ namespace EarthSeasonsSelector
         public ObservableCollection<DiagramNode> DiagramNodes { get; } = new ObservableCollection<DiagramNode>();
         public ObservableCollection<DiagramConnector> DiagramConnectors { get; } = new ObservableCollection<DiagramConnector>();
         public ObservableCollection<DiagramText> DiagramTexts { get; } = new ObservableCollection<DiagramText>();
-        /// <summary> Days from each season date to the next </summary>
-        public ObservableCollection<PieData> PieDatas { get; } = new ObservableCollection<PieData>();
 
         /// <summary> Puts the six season dates on the circle </summary>
         public void LoadData(List<DateTime> dates)
@@ -54,14 +52,13 @@ namespace EarthSeasonsSelector
             while (DiagramNodes.Count > 1) DiagramNodes.RemoveAt(1);
             for (var i = 0; i < dates.Count; i++)
             {
-                var node = new DiagramNode { Name = "Date" + (i + 1), NumN = i + 1, PieNumber = i, ShowNodeImage = Visibility.Visible };
+                var node = new DiagramNode { Name = "Date" + (i + 1), NumN = i + 1, ShowNodeImage = Visibility.Visible };
                 SetDate(node, dates[i]);
                 DiagramNodes.Add(node);
             }
             DiagramConnectors.Clear();
             foreach (var node in DiagramNodes.Skip(1))
                 DiagramConnectors.Add(new DiagramConnector { Start = DiagramNodes[0], End = node, NumC = node.NumN, IsEnabled = true });
-            RefreshPieData();
         }
 
         /// <summary> Moves a date node to the point of the circle nearest to (x, y) </summary>
@@ -73,7 +70,6 @@ namespace EarthSeasonsSelector
             var days = DateTime.IsLeapYear(year) ? 366 : 365;
             var dayOfYear = Math.Min(days, (int)(angle / (2 * Math.PI) * days) + 1);
             SetDate(node, new DateTime(year, 1, 1).AddDays(dayOfYear - 1));
-            RefreshPieData();
         }
 
         private static double AngleOf(DateTime date)
@@ -86,26 +82,9 @@ namespace EarthSeasonsSelector
         {
             var angle = AngleOf(date);
             node.AngleDate = date;
-            node.Day = date.Day;
-            node.Month = date.Month;
-            node.DayOfYear = date.DayOfYear;
-            node.ArcAngleRad = angle;
-            node.ArcAngleDeg = angle * 180 / Math.PI;
-            node.NodeImageAngle = node.ArcAngleDeg;
             node.X = Center + Radius * Math.Sin(angle);
             node.Y = Center - Radius * Math.Cos(angle);
             node.Xmeaning = date.ToString("dd.MM.");
-        }
-
-        private void RefreshPieData()
-        {
-            PieDatas.Clear();
-            var dates = DiagramNodes.Skip(1).ToList();
-            for (var i = 0; i < dates.Count; i++)
-            {
-                var days = (dates[(i + 1) % dates.Count].DayOfYear - dates[i].DayOfYear + 365) % 365;
-                PieDatas.Add(new PieData { PieId = i + 1, Amount = days });
-            }
         }
     }
 }

@@ -65,7 +65,7 @@ namespace DayRoutine
         public bool MovingInYdirection { get; set; } = true;
         /// <summary> When set, the first and last node of a curve can't be moved or deleted </summary>
         public bool EndsPointsAreDisabled { get; set; }
-        /// <summary> When set, Init fills the diagram with random nodes </summary>
+        /// <summary> Set off by the tunable-white page; Init adds no random nodes </summary>
         public bool LoadRandom { get; set; }
         /// <summary> When set, nodes are chained per DiagramLevel </summary>
         public bool MultiDiagramLevels { get; set; }
@@ -143,17 +143,12 @@ namespace DayRoutine
             YStepValue = YaxisMaxValue / YaxisNumLevels;
         }
 
-        /// <summary> Sets the Y data type and builds both axes; with LoadRandom, adds random nodes </summary>
+        /// <summary> Sets the Y data type and builds both axes </summary>
         public void Init(TypeOfYData typeOfYData)
         {
             CalculateXstep();
             ChangeYAxisData(typeOfYData);
             BuildXAxis();
-            if (!LoadRandom) return;
-            foreach (var node in _dataSource.GetRandomNodes(0, (int)AreaWidth, 0, (int)AreaHeight, XStep, XStepValue,
-                         YStep, YStepValue, _yOffset, _logaritmicScaling))
-                DiagramNodes.Add(node);
-            SortNodes();
         }
 
         /// <summary> Sets the Y axis range for the data type; existing nodes keep their pixels </summary>

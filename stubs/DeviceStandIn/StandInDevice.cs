@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Text;
 using HidSharp;
@@ -42,7 +41,6 @@ namespace DeviceStandIn
         public override string DevicePath { get; }
         public string ProductName { get; set; }
         public string Name { get; set; } = "";
-        public string CustomSerialNumber { get; set; } = "";
         public byte[] FirmwareVersion { get; set; } = { 3, 0 };
         public byte[] HardwareVersion { get; set; } = { 1, 0 };
         public bool BootloaderMode { get; set; }
@@ -148,8 +146,6 @@ namespace DeviceStandIn
             info[4] = (byte)(BootloaderMode ? 1 : 0);
             info[5] = (byte)Errors.Count;
             Errors.Take(34).ToArray().CopyTo(info, 6);
-            var serial = Encoding.UTF8.GetBytes(CustomSerialNumber);
-            Array.Copy(serial, 0, info, 40, Math.Min(serial.Length, 20));
             return info;
         }
 
@@ -176,7 +172,7 @@ namespace DeviceStandIn
         }
 
         /// <summary> Start with the length, blocks with their index, end with the byte sum </summary>
-        private byte[] Receive(byte command, byte[] data, Action<byte[]> complete)
+        private byte[] Receive(byte command, byte[] data, Func<byte[], bool> complete)
         {
             switch (command)
             {
@@ -189,8 +185,8 @@ namespace DeviceStandIn
                     Array.Copy(data, 2, _transfer, offset, Math.Min(56, _transfer.Length - offset));
                     return new[] { Ack };
                 case 0x03:
-                    if (_transfer == null || BitConverter.ToUInt32(data, 0) != _transfer.Aggregate(0u, (s, b) => s + b)) return null;
-                    complete(_transfer);
+                    if (_transfer == null || BitConverter.ToUInt32(data, 0) != _transfer.Aggregate(0u, (s, b) => s + b)
+                        || !complete(_transfer)) return null;
                     _transfer = null;
                     return new[] { Ack };
             }
@@ -201,8 +197,9 @@ namespace DeviceStandIn
         {
             return Receive(command, data, image =>
             {
-                if (image.Length < 2) throw new IOException("Firmware image too short");
+                if (image.Length < 2) return false;
                 FirmwareVersion = new[] { image[0], image[1] };
+                return true;
             });
         }
 
@@ -229,18 +226,19 @@ namespace DeviceStandIn
             return null;
         }
 
-        private void StoreRecords(byte[] image)
+        private bool StoreRecords(byte[] image)
         {
             var records = new Dictionary<int, byte[]>();
             for (var i = 0; i < image.Length;)
             {
                 var length = i + 5 > image.Length ? int.MaxValue : image[i + 3] | image[i + 4] << 8;
-                if (length > image.Length - i - 5) throw new IOException("Configuration record cut off");
+                if (length > image.Length - i - 5) return false;
                 records[image[i] << 16 | image[i + 1] << 8 | image[i + 2]] = image.Skip(i + 5).Take(length).ToArray();
                 i += 5 + length;
             }
             Records.Clear();
             foreach (var record in records) Records.Add(record.Key, record.Value);
+            return true;
         }
     }
 

@@ -16,23 +16,19 @@ namespace MahApps.Metro.Controls.Dialogs
     /// <summary> Buttons a message dialog shows </summary>
     public enum MessageDialogStyle
     {
-        Affirmative,
-        AffirmativeAndNegative
+        Affirmative
     }
 
     /// <summary> The button a message dialog was closed with </summary>
     public enum MessageDialogResult
     {
-        Canceled,
         Negative,
         Affirmative
     }
 
-    /// <summary> Dialog settings; the stand-in reads the button texts </summary>
+    /// <summary> Dialog settings; the callers pass none and the stand-in reads none </summary>
     public class MetroDialogSettings
     {
-        public string AffirmativeButtonText { get; set; } = "OK";
-        public string NegativeButtonText { get; set; } = "Cancel";
     }
 
     /// <summary> Shows messages over a window </summary>
@@ -41,11 +37,8 @@ namespace MahApps.Metro.Controls.Dialogs
         public static Task<MessageDialogResult> ShowMessageAsync(this MetroWindow window, string title, string message,
             MessageDialogStyle style = MessageDialogStyle.Affirmative, MetroDialogSettings settings = null)
         {
-            var buttons = style == MessageDialogStyle.Affirmative ? MessageBoxButton.OK : MessageBoxButton.OKCancel;
-            var answer = MessageBox.Show(window, message, title, buttons);
-            return Task.FromResult(answer == MessageBoxResult.OK || answer == MessageBoxResult.Yes
-                ? MessageDialogResult.Affirmative
-                : MessageDialogResult.Negative);
+            var answer = MessageBox.Show(window, message, title, MessageBoxButton.OK);
+            return Task.FromResult(answer == MessageBoxResult.OK ? MessageDialogResult.Affirmative : MessageDialogResult.Negative);
         }
     }
 }

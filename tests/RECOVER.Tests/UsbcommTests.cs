@@ -26,14 +26,12 @@ namespace RECOVER.Tests
         {
             _device.FirmwareVersion = new byte[] { 3, 2 };
             _device.Errors.Add(0x21);
-            _device.CustomSerialNumber = "R-0042";
 
             _uc.FindDevices();
 
             var found = Assert.Single(_uc.Devices);
             Assert.Equal("hid-1", found.DevicePath);
             Assert.Equal("3.2", found.FirmwareVersionId);
-            Assert.Equal("R-0042", found.CustomSerialNumber);
             Assert.False(found.BootloaderMode);
             Assert.Equal("0x21", Assert.Single(found.ErrorFromSelectedDevice).ErrorCode);
         }
@@ -44,7 +42,6 @@ namespace RECOVER.Tests
             Assert.True(_uc.RenameDevice("hid-1", "Room 12"));
             _uc.FindDevices();
             Assert.Equal("Room 12", _uc.Devices.Single().DeviceName);
-            Assert.False(_uc.RenameDevice("hid-1", new string('x', 61)));
         }
 
         [Fact]

@@ -77,11 +77,10 @@ namespace RECOVER.Models
         public byte[] ToRecords()
         {
             var records = new SortedDictionary<int, byte[]>();
-            var programs = new Usbconfiguration();
             for (var p = 0; p < Programs; p++)
             {
-                // A copy: the getter hands out the default table shared by every unset program.
-                var general = ((byte[])Program(p, "GeneralConfigSettings").GetValue(programs)).ToArray();
+                // A copy of the default table that every unset program of a new Usbconfiguration shares.
+                var general = new Usbconfiguration().DayRoutineProgram0GeneralConfigSettings.ToArray();
                 if (p < DayRoutines.Count)
                 {
                     var box = DayRoutines[p];
@@ -92,15 +91,8 @@ namespace RECOVER.Models
                         var values = box.Mode ? box.DataPoints[2 * c + 1] : c == 0 ? box.DataPoints[1] : box.DataPoints[1 + c] + "; " + box.DataPoints[1 + c];
                         var step = c > 0 ? 1 : box.LightSensrDependece ? LuxStep : LumenStep;
                         var curve = HoursAndMinutes(times).Concat(new[] { Values(values).Select(v => (byte)Math.Round(v / step)).ToArray() }).ToArray();
-                        // The brightness arrays carry the program being sent.
-                        var names = c == 0
-                            ? new[] { "DayRoutineBrightnessTimeH", "DayRoutineBrightnessTimeM", "DayRoutineBrightnessValueY" }
-                            : new[] { "TimeH", "TimeM", "ValueY" }.Select(n => "DayRoutineProgram" + p + "Color" + (c - 1) + n).ToArray();
                         for (var part = 0; part < 3; part++)
-                        {
-                            typeof(Usbconfiguration).GetProperty(names[part]).SetValue(programs, curve[part]);
                             records[Key(RecordDayRoutine, p, c * 3 + part)] = curve[part];
-                        }
                     }
                     // 3 enabled, 4 dynamic, 5 light sensor dependence, 6 button; the rest as the default table has it
                     general[3] = 1;
@@ -110,7 +102,6 @@ namespace RECOVER.Models
                     records[Key(RecordButton, box.ButtonNumber, 0)] = new[] { FunctionDayRoutine, (byte)p };
                     Name(records, box.ButtonNumber, box.DayRoutineValuebuttonname, box.DayRoutineIcon);
                 }
-                Program(p, "GeneralConfigSettings").SetValue(programs, general);
                 records[Key(RecordDayRoutine, p, 15)] = general;
             }
 
@@ -320,11 +311,6 @@ namespace RECOVER.Models
                 // A static routine: brightness times and values, then the four colour sliders.
                 DataPoints = reading.IsDynamic ? rows : rows.Take(2).Concat(Enumerable.Range(1, 4).Select(c => reading.Value[c][0].ToString())).ToList()
             };
-        }
-
-        private static System.Reflection.PropertyInfo Program(int p, string name)
-        {
-            return typeof(Usbconfiguration).GetProperty("DayRoutineProgram" + p + name);
         }
 
         private static void Name(IDictionary<int, byte[]> records, int button, string name, string icon)

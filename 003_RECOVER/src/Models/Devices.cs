@@ -7,10 +7,7 @@ namespace RECOVER.Models
     {
         public string DevicePath { get; set; }
         public string DeviceName { get; set; }
-        public string Manufacturer { get; set; }
-        public string Product { get; set; }
         public string SerialNumber { get; set; }
-        public string CustomSerialNumber { get; set; }
         /// <summary> Invariant "major.minor", "" when unknown </summary>
         public string FirmwareVersionId { get; set; }
         public string HardwareVersion { get; set; }

@@ -89,14 +89,10 @@ namespace RECOVER.Models
                 var infos = new DeviceInfos
                 {
                     StringDevicePath = device.DevicePath,
-                    StringProduct = product,
-                    BoolProduct = true,
                     TempDeviceErrors = new List<DeviceErrors>()
                 };
                 try
                 {
-                    infos.StringManufacturer = device.GetManufacturer();
-                    infos.BoolManufacturer = true;
                     infos.StringSerialNumber = device.GetSerialNumber();
                 }
                 catch (Exception)
@@ -108,10 +104,7 @@ namespace RECOVER.Models
                 {
                     DevicePath = infos.StringDevicePath,
                     DeviceName = infos.StringDeviceName,
-                    Manufacturer = infos.StringManufacturer,
-                    Product = infos.StringProduct,
                     SerialNumber = infos.StringSerialNumber,
-                    CustomSerialNumber = infos.StringCustomSerialNumber,
                     FirmwareVersionId = infos.StringFirmwareVersion ?? "",
                     HardwareVersion = infos.StringHardwareVersion,
                     DeviceMode = infos.DeviceMode,
@@ -124,7 +117,7 @@ namespace RECOVER.Models
         }
 
         /// <summary> Info answer: firmware major, minor, hardware major, minor, bootloader flag,
-        /// error count, the error codes, and from byte 40 the custom serial number (20 bytes) </summary>
+        /// error count and the error codes </summary>
         private bool ReadInfos(HidStream stream, DeviceInfos infos)
         {
             var info = Request(stream, InstanceRead, SubAddressInfo, 0, null);
@@ -138,8 +131,6 @@ namespace RECOVER.Models
             infos.TempDeviceErrors = infos.ByteDeviceErrors
                 .Select((code, i) => new DeviceErrors { ErrorNumber = i + 1, ErrorCode = "0x" + code.ToString("X2") })
                 .ToList();
-            infos.ByteCustomSerialNumber = info.Skip(40).Take(20).ToArray();
-            infos.StringCustomSerialNumber = Text(infos.ByteCustomSerialNumber);
             if (infos.BootloaderMode) return true;
             infos.ByteDeviceName = Request(stream, InstanceRead, SubAddressName, 0, null);
             infos.BoolDeviceName = infos.ByteDeviceName != null;
@@ -150,7 +141,6 @@ namespace RECOVER.Models
         public bool RenameDevice(string path, string name)
         {
             var data = Encoding.UTF8.GetBytes(name);
-            if (data.Length > DataLength) return false;
             Status("ProgressRenamingDevice", 0);
             return Done(Session(path, stream => Request(stream, InstanceWrite, SubAddressName, 0, data) != null));
         }
@@ -399,18 +389,7 @@ namespace RECOVER.Models
             {
                 stream.ReadTimeout = 3000;
                 stream.WriteTimeout = 3000;
-                try
-                {
-                    return job(stream);
-                }
-                catch (IOException)
-                {
-                    return false;
-                }
-                catch (TimeoutException)
-                {
-                    return false;
-                }
+                return job(stream);
             }
         }
 

@@ -503,9 +503,7 @@ namespace RECOVER.Models
                 var xmlDoc = XDocument.Load(filePath);
                 if (xmlDoc.Descendants("Infos").Descendants("FileVersion").Any())
                 {
-                    // With several Infos elements, the last FileVersion wins. A plain loop, not a
-                    // query: the class's shared lambdas name WPF windows, which the listing of
-                    // files has no need to load.
+                    // With several Infos elements, the last FileVersion wins.
                     foreach (var infos in xmlDoc.Descendants("Infos"))
                     {
                         sFileVersion = infos.Element("FileVersion").Value;

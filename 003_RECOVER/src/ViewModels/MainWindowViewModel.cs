@@ -156,96 +156,89 @@ namespace RECOVER.ViewModels
         #region Private Methods
 
         /// <summary>
-        /// The daylight-saving table the device is given, kept apart from the view model so it
-        /// loads without the windows the view model opens.
+        /// Converting DaylightTransitionTime into DateTime with DS information
         /// </summary>
-        public static partial class DaylightSavings
+        /// <param name="transitionTime"></param>
+        /// <param name="year"></param>
+        /// <returns></returns>
+        public static DateTime GetTransitionDate(TimeZoneInfo.TransitionTime transitionTime, int year)
         {
-            /// <summary>
-            /// Converting DaylightTransitionTime into DateTime with DS information
-            /// </summary>
-            /// <param name="transitionTime"></param>
-            /// <param name="year"></param>
-            /// <returns></returns>
-            public static DateTime GetTransitionDate(TimeZoneInfo.TransitionTime transitionTime, int year)
+            // GetTransitionDate turns a TimeZoneInfo transition rule into a concrete date and time
+            // in the given year; every branch adds the hour and minute of TimeOfDay.
+            int targetHour = transitionTime.TimeOfDay.Hour;
+            int targetMinute = transitionTime.TimeOfDay.Minute;
+
+            // If we have a "fixed date" rule, we only need to check that
+            // year, month and day are aligned
+            if (transitionTime.IsFixedDateRule)
             {
-                // GetTransitionDate turns a TimeZoneInfo transition rule into a concrete date and time
-                // in the given year; every branch adds the hour and minute of TimeOfDay.
-                int targetHour = transitionTime.TimeOfDay.Hour;
-                int targetMinute = transitionTime.TimeOfDay.Minute;
+                return new DateTime(
+                    year,
+                    transitionTime.Month,
+                    transitionTime.Day,
+                    targetHour,
+                    targetMinute,
+                    0);
+            }
 
-                // If we have a "fixed date" rule, we only need to check that
-                // year, month and day are aligned
-                if (transitionTime.IsFixedDateRule)
+            // If we have a flexible "week" based rule, we could have two
+            // different cases:
+            // - If someone gave us a "Week=5", we would better consider
+            //   the last one - or you might have problems using News
+            //   and MaxValues
+            if (transitionTime.Week == 5)
+            {
+                // Take the last day of the target month
+                DateTime lastDayInTargetMonth = new DateTime(year, transitionTime.Month, 1);
+                // Stepping to the first day of the next month and back one day lands on the
+                // month's last day. For March 2024: 1 March becomes 1 April, then 31 March.
+                lastDayInTargetMonth = lastDayInTargetMonth.AddMonths(1);
+                lastDayInTargetMonth = lastDayInTargetMonth.AddDays(-1);
+
+                // Walk back from the month's last day until the weekday matches. For March 2024
+                // with a Sunday rule, 31 March is already a Sunday, so the loop does not run.
+                while (lastDayInTargetMonth.DayOfWeek != transitionTime.DayOfWeek)
                 {
-                    return new DateTime(
-                        year,
-                        transitionTime.Month,
-                        transitionTime.Day,
-                        targetHour,
-                        targetMinute,
-                        0);
+                    lastDayInTargetMonth =
+                        lastDayInTargetMonth.AddDays(-1);
                 }
+                lastDayInTargetMonth = lastDayInTargetMonth.AddHours(targetHour);
+                lastDayInTargetMonth = lastDayInTargetMonth.AddMinutes(targetMinute);
+                return lastDayInTargetMonth;
+            }
+            // If we have Week != 5, we need to find the nth target day
+            // in month, therefore let's go with an easier approach and
+            // add search the day among all the days in the month
+            else
+            {
+                // Weeks 1 to 4 mean the nth matching weekday of the month.
+                DateTime firstDayOfWeekInTargetMonth = new DateTime(
+                    year,
+                    transitionTime.Month,
+                    1);
 
-                // If we have a flexible "week" based rule, we could have two
-                // different cases:
-                // - If someone gave us a "Week=5", we would better consider
-                //   the last one - or you might have problems using News
-                //   and MaxValues
-                if (transitionTime.Week == 5)
+                // Start one day before the 1st so the first +1 inside the loop lands on the 1st
+                // itself, and a month that begins on the target weekday counts that day as week 1.
+                firstDayOfWeekInTargetMonth = firstDayOfWeekInTargetMonth.AddDays(
+                    -1);
+
+                // Each pass moves one day past the previous match, then forward to the next
+                // matching weekday. Second Sunday of March 2024: 29 Feb → 1 Mar (Fri) → 3 Mar;
+                // then 4 Mar → 10 Mar.
+                for (int weekCount = 0; weekCount < transitionTime.Week; weekCount++)
                 {
-                    // Take the last day of the target month
-                    DateTime lastDayInTargetMonth = new DateTime(year, transitionTime.Month, 1);
-                    // Stepping to the first day of the next month and back one day lands on the
-                    // month's last day. For March 2024: 1 March becomes 1 April, then 31 March.
-                    lastDayInTargetMonth = lastDayInTargetMonth.AddMonths(1);
-                    lastDayInTargetMonth = lastDayInTargetMonth.AddDays(-1);
+                    firstDayOfWeekInTargetMonth = firstDayOfWeekInTargetMonth.AddDays(1);
 
-                    // Walk back from the month's last day until the weekday matches. For March 2024
-                    // with a Sunday rule, 31 March is already a Sunday, so the loop does not run.
-                    while (lastDayInTargetMonth.DayOfWeek != transitionTime.DayOfWeek)
+                    while (firstDayOfWeekInTargetMonth.DayOfWeek != transitionTime.DayOfWeek)
                     {
-                        lastDayInTargetMonth =
-                            lastDayInTargetMonth.AddDays(-1);
+                        firstDayOfWeekInTargetMonth = firstDayOfWeekInTargetMonth.AddDays(
+                            1);
                     }
-                    lastDayInTargetMonth = lastDayInTargetMonth.AddHours(targetHour);
-                    lastDayInTargetMonth = lastDayInTargetMonth.AddMinutes(targetMinute);
-                    return lastDayInTargetMonth;
+
                 }
-                // If we have Week != 5, we need to find the nth target day
-                // in month, therefore let's go with an easier approach and
-                // add search the day among all the days in the month
-                else
-                {
-                    // Weeks 1 to 4 mean the nth matching weekday of the month.
-                    DateTime firstDayOfWeekInTargetMonth = new DateTime(
-                        year,
-                        transitionTime.Month,
-                        1);
-
-                    // Start one day before the 1st so the first +1 inside the loop lands on the 1st
-                    // itself, and a month that begins on the target weekday counts that day as week 1.
-                    firstDayOfWeekInTargetMonth = firstDayOfWeekInTargetMonth.AddDays(
-                        -1);
-
-                    // Each pass moves one day past the previous match, then forward to the next
-                    // matching weekday. Second Sunday of March 2024: 29 Feb → 1 Mar (Fri) → 3 Mar;
-                    // then 4 Mar → 10 Mar.
-                    for (int weekCount = 0; weekCount < transitionTime.Week; weekCount++)
-                    {
-                        firstDayOfWeekInTargetMonth = firstDayOfWeekInTargetMonth.AddDays(1);
-
-                        while (firstDayOfWeekInTargetMonth.DayOfWeek != transitionTime.DayOfWeek)
-                        {
-                            firstDayOfWeekInTargetMonth = firstDayOfWeekInTargetMonth.AddDays(
-                                1);
-                        }
-
-                    }
-                    firstDayOfWeekInTargetMonth = firstDayOfWeekInTargetMonth.AddHours(targetHour);
-                    firstDayOfWeekInTargetMonth = firstDayOfWeekInTargetMonth.AddMinutes(targetMinute);
-                    return firstDayOfWeekInTargetMonth;
-                }
+                firstDayOfWeekInTargetMonth = firstDayOfWeekInTargetMonth.AddHours(targetHour);
+                firstDayOfWeekInTargetMonth = firstDayOfWeekInTargetMonth.AddMinutes(targetMinute);
+                return firstDayOfWeekInTargetMonth;
             }
         }
 
@@ -292,69 +285,66 @@ namespace RECOVER.ViewModels
             }
         }
 
-        public static partial class DaylightSavings
+        /// <summary>
+        /// Calculate the range of all daylight savings adjustments from 2000 to 2059
+        /// This function is needed to match the config tool with the firmware
+        /// </summary>
+        public static int[][] PrintAllDaylightSavingsAdjustmentDates(string id)
         {
-            /// <summary>
-            /// Calculate the range of all daylight savings adjustments from 2000 to 2059
-            /// This function is needed to match the config tool with the firmware
-            /// </summary>
-            public static int[][] PrintAllDaylightSavingsAdjustmentDates(string id)
+
+            // FindSystemTimeZoneById throws TimeZoneNotFoundException for an id that is not
+            // registered on this machine, and the caller does not catch it.
+            TimeZoneInfo info = TimeZoneInfo.FindSystemTimeZoneById(id);
+            // A zone without daylight saving has no rules. The inner loop then never runs, and
+            // every entry stays 0.
+            TimeZoneInfo.AdjustmentRule[] rules = info.GetAdjustmentRules();
+
+            int[] targetMonthStart = new int[60];
+            int[] targetMonthEnd = new int[60];
+            int[] targetDayOfMonthStart = new int[60];
+            int[] targetDayOfMonthEnd = new int[60];
+            int[] targetHourOfDayStart = new int[60];
+            int[] targetHourOfDayEnd = new int[60];
+
+            //This piece of code is being done to calculate all the adjustments from 2000 to 2059
+            //What is this created for? For matching with the firmware,
+            //which doesn't calculate the adjustment automatically.
+            //In fact, if this piece of code hadn't worked, there might need
+            //to be a extra sending from the Configtool to the firmware for matching the timezones.
+            for (int yearint = 0; yearint < 60; yearint++)
             {
-
-                // FindSystemTimeZoneById throws TimeZoneNotFoundException for an id that is not
-                // registered on this machine, and the caller does not catch it.
-                TimeZoneInfo info = TimeZoneInfo.FindSystemTimeZoneById(id);
-                // A zone without daylight saving has no rules. The inner loop then never runs, and
-                // every entry stays 0.
-                TimeZoneInfo.AdjustmentRule[] rules = info.GetAdjustmentRules();
-
-                int[] targetMonthStart = new int[60];
-                int[] targetMonthEnd = new int[60];
-                int[] targetDayOfMonthStart = new int[60];
-                int[] targetDayOfMonthEnd = new int[60];
-                int[] targetHourOfDayStart = new int[60];
-                int[] targetHourOfDayEnd = new int[60];
-
-                //This piece of code is being done to calculate all the adjustments from 2000 to 2059
-                //What is this created for? For matching with the firmware,
-                //which doesn't calculate the adjustment automatically.
-                //In fact, if this piece of code hadn't worked, there might need
-                //to be a extra sending from the Configtool to the firmware for matching the timezones.
-                for (int yearint = 0; yearint < 60; yearint++)
+                int year = 2000 + yearint;
+                // Every rule is evaluated for every year, and each later rule overwrites the
+                // values written by the earlier one. The table therefore holds the transitions of
+                // the last rule in the array, even for years that rule's DateStart/DateEnd do not
+                // cover.
+                for (int i = 0; i < rules.Length; i++)
                 {
-                    int year = 2000 + yearint;
-                    // Every rule is evaluated for every year, and each later rule overwrites the
-                    // values written by the earlier one. The table therefore holds the transitions of
-                    // the last rule in the array, even for years that rule's DateStart/DateEnd do not
-                    // cover.
-                    for (int i = 0; i < rules.Length; i++)
-                    {
-                        targetMonthStart[yearint] = Convert.ToInt32(GetTransitionDate(rules[i].DaylightTransitionStart, year).ToString("MM"));
-                        targetMonthEnd[yearint] = Convert.ToInt32(GetTransitionDate(rules[i].DaylightTransitionEnd, year).ToString("MM"));
+                    targetMonthStart[yearint] = Convert.ToInt32(GetTransitionDate(rules[i].DaylightTransitionStart, year).ToString("MM"));
+                    targetMonthEnd[yearint] = Convert.ToInt32(GetTransitionDate(rules[i].DaylightTransitionEnd, year).ToString("MM"));
 
-                        targetDayOfMonthStart[yearint] = Convert.ToInt32(GetTransitionDate(rules[i].DaylightTransitionStart, year).ToString("dd"));
-                        targetDayOfMonthEnd[yearint] = Convert.ToInt32(GetTransitionDate(rules[i].DaylightTransitionEnd, year).ToString("dd"));
+                    targetDayOfMonthStart[yearint] = Convert.ToInt32(GetTransitionDate(rules[i].DaylightTransitionStart, year).ToString("dd"));
+                    targetDayOfMonthEnd[yearint] = Convert.ToInt32(GetTransitionDate(rules[i].DaylightTransitionEnd, year).ToString("dd"));
 
-                        // The "HH" format is the 24-hour clock: 02:00 yields 2, 14:00 yields 14 and
-                        // midnight yields 0.
-                        targetHourOfDayStart[yearint] = Convert.ToInt32(GetTransitionDate(rules[i].DaylightTransitionStart, year).ToString("HH"));
-                        targetHourOfDayEnd[yearint] = Convert.ToInt32(GetTransitionDate(rules[i].DaylightTransitionEnd, year).ToString("HH"));
-                    }
+                    // The "HH" format is the 24-hour clock: 02:00 yields 2, 14:00 yields 14 and
+                    // midnight yields 0.
+                    targetHourOfDayStart[yearint] = Convert.ToInt32(GetTransitionDate(rules[i].DaylightTransitionStart, year).ToString("HH"));
+                    targetHourOfDayEnd[yearint] = Convert.ToInt32(GetTransitionDate(rules[i].DaylightTransitionEnd, year).ToString("HH"));
                 }
-
-                // Row order is part of what is sent to the device: 0 start month, 1 end month, 2 start
-                // day, 3 end day, 4 start hour, 5 end hour.
-                int[][] dsTinfo = new int[6][];
-
-                dsTinfo[0] = targetMonthStart;
-                dsTinfo[1] = targetMonthEnd;
-                dsTinfo[2] = targetDayOfMonthStart;
-                dsTinfo[3] = targetDayOfMonthEnd;
-                dsTinfo[4] = targetHourOfDayStart;
-                dsTinfo[5] = targetHourOfDayEnd;
-
-                return dsTinfo;
             }
+
+            // Row order is part of what is sent to the device: 0 start month, 1 end month, 2 start
+            // day, 3 end day, 4 start hour, 5 end hour.
+            int[][] dsTinfo = new int[6][];
+
+            dsTinfo[0] = targetMonthStart;
+            dsTinfo[1] = targetMonthEnd;
+            dsTinfo[2] = targetDayOfMonthStart;
+            dsTinfo[3] = targetDayOfMonthEnd;
+            dsTinfo[4] = targetHourOfDayStart;
+            dsTinfo[5] = targetHourOfDayEnd;
+
+            return dsTinfo;
         }
 
         /// <summary>
@@ -1062,7 +1052,7 @@ namespace RECOVER.ViewModels
 
                 // The daylight-saving table is computed for the selected zone before the input is
                 // validated. An unknown zone id throws here.
-                int[][] dsTinfos = DaylightSavings.PrintAllDaylightSavingsAdjustmentDates(SelectedTimeZone.TimeZoneId);
+                int[][] dsTinfos = PrintAllDaylightSavingsAdjustmentDates(SelectedTimeZone.TimeZoneId);
 
                 if (!allowcontinue)
                 {

@@ -14,7 +14,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent
     /// Earth seasons mode: the six season dates on the year diagram (UCData), the place they are
     /// meant for, chosen from the city list, and whether daylight saving is followed.
     /// </summary>
-    public class EarthSeasonsSelectorViewModel : ViewModelBase, IPageViewModel, IPageViewModel2, IPageViewModel3
+    public class EarthSeasonsSelectorViewModel : ViewModelBase, IPageViewModel
     {
         private readonly List<CityItem> _cityItems;
         private bool _earthSeasonsEnabled;
@@ -40,8 +40,6 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent
             DefaultLongitudeCoordinate = city.Longitude;
             SetLocation();
         }
-
-        public string ButtonName => "Earth seasons";
 
         public EarthSeasonsSelector.DrViewModel UCData { get; } = new EarthSeasonsSelector.DrViewModel();
 

@@ -19,11 +19,9 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent
         public GalleryViewModel()
         {
             var folder = GlobalVars.ResourceSourcePath + "\\commandsico\\";
-            GalleryItems = Directory.Exists(folder)
-                ? Directory.GetFiles(folder, "*.png")
-                    .Select(file => new GalleryItem { ImageName = Path.GetFileNameWithoutExtension(file), ImagePath = folder + Path.GetFileName(file) })
-                    .ToList()
-                : new List<GalleryItem>();
+            GalleryItems = Directory.GetFiles(folder, "*.png")
+                .Select(file => new GalleryItem { ImageName = Path.GetFileNameWithoutExtension(file), ImagePath = folder + Path.GetFileName(file) })
+                .ToList();
             GalleryOk = new RelayCommand(param => Close(true));
             GalleryCancel = new RelayCommand(param => Close(false));
         }
