@@ -119,6 +119,22 @@ namespace RECOVER.Tests
         }
 
         [Fact]
+        public void FirmwareUpgradeWithBackupGoesOnWhenTheDeviceHoldsNoConfiguration()
+        {
+            var bin = Path.GetTempFileName();
+            File.WriteAllBytes(bin, new byte[] { 4, 1 });
+            try
+            {
+                Assert.True(_uc.UpgradeFirmware("hid-1", "3.0", bin, true, "3.0"));
+            }
+            finally
+            {
+                File.Delete(bin);
+            }
+            Assert.Equal(new byte[] { 4, 1 }, _device.FirmwareVersion);
+        }
+
+        [Fact]
         public void ExitBootloaderReturnsToTheApplication()
         {
             _device.BootloaderMode = true;

@@ -238,7 +238,12 @@ namespace RECOVER.Models
         {
             if (!File.Exists(binPath)) return false;
             var image = File.ReadAllBytes(binPath);
-            if (backup && !BackupConfiguration(path, fw)) return false;
+            if (backup)
+            {
+                // A device that holds no configuration (new, or after factory settings) has nothing to back up.
+                var records = ReadRecords(path);
+                if (records == null || records.Length > 0 && !BackupConfiguration(records)) return false;
+            }
             Status("ProgressUpgradingFirmware", 0);
             var success = Session(path, stream =>
             {
@@ -254,10 +259,10 @@ namespace RECOVER.Models
 
         /// <summary> Saves the device's configuration beside the others, named after the date; the
         /// file is made through the configuration view models, on the UI thread </summary>
-        private bool BackupConfiguration(string path, string fw)
+        private bool BackupConfiguration(byte[] records)
         {
-            return Application.Current.Dispatcher.Invoke(() => ReadDataFromUsbDevice(path, GlobalVars.ConfigurationSourcePath,
-                "Backup " + DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss"), fw));
+            return Application.Current.Dispatcher.Invoke(() => new ConfigurationWindowViewModel().SaveDeviceConfiguration(
+                DeviceConfiguration.FromRecords(records), GlobalVars.ConfigurationSourcePath, "Backup " + DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss")));
         }
 
         /// <summary> Reads the configuration the device holds into folder + fileName + ".zalbedor";
@@ -289,11 +294,17 @@ namespace RECOVER.Models
         /// <summary> The configuration the device holds; null when it holds none or can't be read </summary>
         public DeviceConfiguration ReadConfiguration(string path)
         {
+            var records = ReadRecords(path);
+            return records != null && records.Length > 0 ? DeviceConfiguration.FromRecords(records) : null;
+        }
+
+        /// <summary> The records the device holds, none when it holds no configuration; null when
+        /// they can't be read </summary>
+        private byte[] ReadRecords(string path)
+        {
             Status("ProgressReadingConfiguration", 0);
             byte[] records = null;
-            var success = Session(path, stream => (records = ReceiveBlocks(stream, SubAddressConfiguration)) != null
-                                                  && records.Length > 0);
-            return Done(success) ? DeviceConfiguration.FromRecords(records) : null;
+            return Done(Session(path, stream => (records = ReceiveBlocks(stream, SubAddressConfiguration)) != null)) ? records : null;
         }
 
         private bool SendBlocks(HidStream stream, byte subAddress, byte[] content)

@@ -355,6 +355,8 @@ namespace RECOVER.ViewModels
             EventHandler<EventArgs> handler = RequestClose;
             if (handler != null)
                 handler(this, EventArgs.Empty);
+            else
+                Application.Current.Shutdown();
         }
 
         /// <summary>
