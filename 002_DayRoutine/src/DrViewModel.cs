@@ -137,10 +137,12 @@ namespace DayRoutine
             XStepValue = XaxisMaxValue / XaxisNumLevels;
         }
 
+        /// <summary> Y steps and labels follow every change of the range </summary>
         public void CalculateYstep()
         {
             YStep = AreaHeight / YaxisNumLevels;
             YStepValue = YaxisMaxValue / YaxisNumLevels;
+            BuildYAxis();
         }
 
         /// <summary> Sets the Y data type and builds both axes </summary>
@@ -162,13 +164,12 @@ namespace DayRoutine
                 case TypeOfYData.Lux: SetYAxis(200, 1200); break;
                 case TypeOfYData.Lumen: SetYAxis(200, 20000); break;
                 case TypeOfYData.Kelvin: SetYAxis(100, 10000); break;
-                case TypeOfYData.Kelvin16: SetYAxis(160, 16000); _yOffset = 16000; break;
+                case TypeOfYData.Kelvin16: _yOffset = 16000; SetYAxis(160, 16000); break;
                 case TypeOfYData.Percent5: SetYAxis(20, 100); break;
-                case TypeOfYData.Logaritmic: SetYAxis(100, 500); _logaritmicScaling = true; break;
+                case TypeOfYData.Logaritmic: _logaritmicScaling = true; SetYAxis(100, 500); break;
                 case TypeOfYData.ColorPreview: SetYAxis(310, 31000); break;
                 default: SetYAxis(100, 100); break;
             }
-            BuildYAxis();
         }
 
         private void SetYAxis(int numLevels, double maxValue)
@@ -226,7 +227,8 @@ namespace DayRoutine
 
         private DiagramNode NewNode(double x, double y, string name, bool isNew, int level)
         {
-            // Steps, offset and scaling go first: the X and Y setters divide by them.
+            // Steps, offset and scaling go first: the X and Y setters divide by them. X stays within
+            // the diagram, as in ConvertXValue (a 24:00 point read as hour 100 ends at the right edge).
             return new DiagramNode
             {
                 XStepNode = XStep,
@@ -238,7 +240,7 @@ namespace DayRoutine
                 CanvasLeft = 30,
                 CanvasBottom = 10,
                 Name = name,
-                X = x,
+                X = Math.Max(0, Math.Min(AreaWidth, x)),
                 Y = y,
                 IsNew = isNew,
                 DiagramLevel = level,

@@ -11,8 +11,8 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent
 {
     /// <summary>
     /// Shows the light of one point: Color0..3 are the 2200K, 2700K, 5700K and blue percentages.
-    /// Given the day's points, it steps through them: by hand when PlayADayCommands is set, by
-    /// itself when no point was chosen.
+    /// Given the day's points, it steps through them: by hand from the chosen point when
+    /// PlayADayCommands is set, by itself otherwise.
     /// </summary>
     public class CheckColorViewModel : ViewModelBase, ICloseable
     {
@@ -47,7 +47,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent
             set { _playADayCommands = value; NotifyPropertyChanged(nameof(PlayADayCommands)); }
         }
 
-        /// <summary> The day's points; without a chosen point the day plays at once </summary>
+        /// <summary> The day's points; without PlayADayCommands the day plays at once </summary>
         public List<DiagramNode> PointsList
         {
             get => _pointsList;
@@ -55,7 +55,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent
             {
                 _pointsList = value;
                 NotifyPropertyChanged(nameof(PointsList));
-                if (SelectedPointValue == null) Play();
+                if (!PlayADayCommands) Play();
             }
         }
 

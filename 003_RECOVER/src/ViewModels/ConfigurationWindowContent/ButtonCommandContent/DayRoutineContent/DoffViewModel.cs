@@ -6,6 +6,7 @@ using RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.DayRout
 using RECOVER.Views.ConfigurationWindowContent.ButtonCommandContent;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows.Input;
 
 namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.DayRoutineContent
@@ -385,7 +386,8 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
 
                 Positionlist.Add(new GlobalList.NodesPositions
                 {
-                    Hour = Convert.ToDouble(time[0]),
+                    // 24:00 is held as "1.00:00:00": hour 100, as DonViewModel.GetTimeFromNode reads it.
+                    Hour = time[0] == "1.00" ? 100 : Convert.ToDouble(time[0], CultureInfo.InvariantCulture),
                     Minutes = Convert.ToDouble(time[1]),
                     Value = Convert.ToDouble(UCData.DiagramNodes[i].Ymeaning)
                 });
