@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using RECOVER.Models;
 using Xunit;
 
@@ -41,6 +42,11 @@ namespace RECOVER.Tests
             Assert.Equal("v4", Xmlimpexp.ReadFileVersionFromXmlFile(_folder, "new.zalbedor"));
             Assert.Equal("v1", Xmlimpexp.ReadFileVersionFromXmlFile(_folder, "old.zalbedor"));
             Assert.Null(Xmlimpexp.ReadFileVersionFromXmlFile(_folder, "broken.zalbedor"));
+
+            Write("empty.zalbedor", "");
+            var empty = Task.Run(() => Xmlimpexp.ReadFileVersionFromXmlFile(_folder, "empty.zalbedor"));
+            Assert.True(empty.Wait(10000));
+            Assert.Null(empty.Result);
         }
 
         [Fact]

@@ -265,6 +265,8 @@ namespace DayRoutine.DiagramDiagram
                 XStepValueNode = xstepvalue,
                 YStepNode = ystep,
                 YStepValueNode = ystepvalue,
+                yOffset = yoffset,
+                LogaritmicScaling = logScalling,
                 CanvasLeft = 30,
                 CanvasBottom = 10,
                 Name = "Node" + NodeNum,
@@ -274,9 +276,7 @@ namespace DayRoutine.DiagramDiagram
                 IsDragging = false,
                 IsSelected = false,
                 IsEnabled = true,
-                DiagramLevel = diaglevel,
-                yOffset = yoffset,
-                LogaritmicScaling = logScalling
+                DiagramLevel = diaglevel
             };
             return node;
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using RECOVER.Infrastructure;
 using RECOVER.ViewModels;
@@ -112,13 +113,12 @@ namespace RECOVER.Models
             if (saveFileDialog1.ShowDialog() == DialogResult.OK)
             {
                 var exportfilename = saveFileDialog1.FileName;
-                // Any file already at the chosen target is removed first, because File.Copy
-                // without overwrite throws when the target exists.
-                if (File.Exists(exportfilename)) File.Delete(exportfilename);
+                // A file already at the chosen target is overwritten by the copy; when the copy
+                // fails, it stays as it was and the export gives false.
                 try
                 {
                     var filesource = filename;
-                    File.Copy(filesource, exportfilename);
+                    File.Copy(filesource, exportfilename, true);
                 }
                 catch
                 {
@@ -200,16 +200,16 @@ namespace RECOVER.Models
             Filewatcher.Changed += FileOnchanged;
             Filewatcher.Deleted += FileOnchanged;
             Filewatcher.Renamed += FileOnRenamed;
-            // Events are enabled before _dir is assigned, so an event arriving in this gap would
-            // make RefreshFilesList use a null _dir.
-            Filewatcher.EnableRaisingEvents = true;
 
             _dir        = new DirectoryInfo(ConfigurationFilesSourcePath);
             _extensions = new[] {".zalbedor"};
+            // Events are enabled once _dir is assigned, so RefreshFilesList never sees a null _dir.
+            Filewatcher.EnableRaisingEvents = true;
 
             RefreshFilesList();
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void RefreshFilesList()
         {
             // Observers briefly see an empty list before the filled one is assigned at the end.

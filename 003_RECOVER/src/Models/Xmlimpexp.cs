@@ -497,9 +497,9 @@ namespace RECOVER.Models
             {
                 var sFileVersion = "";
                 var filePath = filepath + filename;
-                // Spins until the file can be opened exclusively and has content. This call does
-                // not return while that stays false.
-                while (!IsFileReady(filePath)) { }
+                // Waits up to two seconds for the file to open exclusively with content; a file
+                // that stays missing, empty or locked then fails to load and gives null.
+                for (var i = 0; i < 20 && !IsFileReady(filePath); i++) System.Threading.Thread.Sleep(100);
                 var xmlDoc = XDocument.Load(filePath);
                 if (xmlDoc.Descendants("Infos").Descendants("FileVersion").Any())
                 {

@@ -119,7 +119,7 @@ namespace RECOVER.ViewModels
             // resending.
             ClearAll(false, true);
 
-            // Fills blanks with "0" before parsing, so Convert.ToInt32 never sees an empty string.
+            // Fills blanks with "0" before parsing, so a blank cell sends 0.
             for (int i = 0; i < _numberOfTextBoxes; i++)
             {
                 if (SendTextBoxes[i].TextBoxCommand == "" || SendTextBoxes[i].TextBoxCommand == null)
@@ -135,16 +135,21 @@ namespace RECOVER.ViewModels
                 {
                     SendTextBoxes[i].TextBoxCommand = "0";
                 }
-                // Non-numeric text throws here. Values outside 0..255 wrap when cast: 256 becomes
-                // 0, -1 becomes 255.
-                var tempInt = Convert.ToInt32(SendTextBoxes[i].TextBoxCommand);
+                // Non-numeric text stops the send. Values outside 0..255 wrap when cast: 256
+                // becomes 0, -1 becomes 255.
+                if (!int.TryParse(SendTextBoxes[i].TextBoxCommand, out var tempInt))
+                {
+                    StatusText = "Wrong input";
+                    return;
+                }
                 sendByteArray[i] = (byte)tempInt;
             }
 
-            // Handlers are added on every send without being removed, so each ReportProgress call
-            // runs once more per earlier send.
+            // Removed before being added, so each send leaves one handler of each.
+            _uc.UpdateReportProgress -= ReportProgress;
             _uc.UpdateReportProgress += ReportProgress;
 
+            _uc.UpdateReportProgressString -= ReportProgressString;
             _uc.UpdateReportProgressString += ReportProgressString;
 
             // With ExpectAnswer false, only Write is used and the reply check is skipped, so a

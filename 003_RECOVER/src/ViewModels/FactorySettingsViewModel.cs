@@ -160,10 +160,7 @@ namespace RECOVER.ViewModels
             _backgroundWorker.WorkerReportsProgress = true;
             _backgroundWorker.RunWorkerAsync();
 
-            // The close request is raised straight after the worker starts, while DoWork is still
-            // running, and again when it completes.
-            RequeRequestClosestCloseEventArgs?.Invoke(this, e);
-            DialogResult = e.DialogResult;
+            // The close request is raised when the worker completes.
         }
 
         private void InvokeRequestCloseDialog(RequestCloseEventArgs e)

@@ -314,12 +314,12 @@ namespace RECOVER.ViewModels
             for (int yearint = 0; yearint < 60; yearint++)
             {
                 int year = 2000 + yearint;
-                // Every rule is evaluated for every year, and each later rule overwrites the
-                // values written by the earlier one. The table therefore holds the transitions of
-                // the last rule in the array, even for years that rule's DateStart/DateEnd do not
-                // cover.
+                // A rule counts only for the years its DateStart/DateEnd cover; a year no rule
+                // covers keeps 0, as in a zone without daylight saving.
                 for (int i = 0; i < rules.Length; i++)
                 {
+                    if (year < rules[i].DateStart.Year || year > rules[i].DateEnd.Year)
+                        continue;
                     targetMonthStart[yearint] = Convert.ToInt32(GetTransitionDate(rules[i].DaylightTransitionStart, year).ToString("MM"));
                     targetMonthEnd[yearint] = Convert.ToInt32(GetTransitionDate(rules[i].DaylightTransitionEnd, year).ToString("MM"));
 
@@ -537,6 +537,7 @@ namespace RECOVER.ViewModels
                 {
                     FirmwareUpgrade = true;
                     DevicesButtonEnabled = true;
+                    ExitBootloaderEnabled = false;
                     TimeandDateEnabled = true;
                     SaveConfigurationToDeviceButtonEnabled = true;
                 }
@@ -1466,12 +1467,14 @@ namespace RECOVER.ViewModels
             if (Df.FilesListLocal != null)
             {
                 // The list is replaced only when the source list exists. A null source leaves the
-                // shown files unchanged.
-                FilesList = new ObservableCollection<Files>();
+                // shown files unchanged. It is filled before it is shown, as the watcher thread
+                // calls this too.
+                var files = new ObservableCollection<Files>();
                 foreach (Files f in Df.FilesListLocal)
                 {
-                    FilesList.Add(f);
+                    files.Add(f);
                 }
+                FilesList = files;
             }
         }
 
@@ -1547,15 +1550,16 @@ namespace RECOVER.ViewModels
         /// </summary>
         public void RefreshDeviceList()
         {
-            //clean
-            DeviceList = new ObservableCollection<Devices>();
+            //clean: the new list is filled before it is shown, as this runs on the rescan thread too
+            var devices = new ObservableCollection<Devices>();
             //Refresh device list
             try
             {
                 foreach (Devices d in Uc.Devices)
                 {
-                    DeviceList.Add(d);
+                    devices.Add(d);
                 }
+                DeviceList = devices;
                 //Set the numberofdevices
                 NumberOfDevices = DeviceList.Count().ToString();
             }
@@ -1663,7 +1667,7 @@ namespace RECOVER.ViewModels
             RefreshDeviceList();
             EventIdentificationAllowed = true;
             // The thread ends by aborting itself once the rescan is done.
-            th.Abort();
+            Thread.CurrentThread.Abort();
         }
 
         /// <summary>
@@ -1996,9 +2000,7 @@ namespace RECOVER.ViewModels
             set
             {
                 _systemdst = value;
-                // The change notification raised here uses the name "SystemDST", not the property
-                // name SystemDst.
-                NotifyPropertyChanged("SystemDST");
+                NotifyPropertyChanged("SystemDst");
             }
         }
 

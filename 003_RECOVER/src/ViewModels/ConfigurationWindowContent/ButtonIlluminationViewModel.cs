@@ -287,10 +287,11 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent
                 return _advanceColorList;
             }
 
-            // Each toggle adds or removes the extra colours; setting true twice in a row adds them
-            // twice.
+            // Each toggle adds or removes the extra colours; setting the value it has changes
+            // nothing.
             set
             {
+                if (_advanceColorList == value) return;
                 _advanceColorList = value;
                 NotifyPropertyChanged("AdvanceColorList");
                 UpdateColorList();

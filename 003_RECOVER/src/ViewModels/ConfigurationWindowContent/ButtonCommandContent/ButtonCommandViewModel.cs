@@ -199,8 +199,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent
         }
 
         /// <summary>
-        /// Handles OK. A null or empty name shows an error message, but execution still falls
-        /// through and the dialog closes with a true result.
+        /// Handles OK. A null or empty name shows an error message and the dialog stays open.
         /// </summary>
         private void GiveName(RequestCloseEventArgs e)
         {
@@ -235,7 +234,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent
                                                                                                           .IsActive);
                                                                // If no MetroWindow is active, no message is shown;
                                                                // ShowMessageAsync is not awaited, so GiveName
-                                                               // continues before the user dismisses it.
+                                                               // returns before the user dismisses it.
                                                                if (activeWindow != null)
                                                                    DialogManager
                                                                        .ShowMessageAsync(
@@ -243,6 +242,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent
                                                                                          error,
                                                                                          nonameisentered);
                                                            }));
+                return;
             }
 
             // A separate check from the null case; the two conditions cannot both hold, so at most
@@ -281,6 +281,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent
                                                                                          error,
                                                                                          nonameisentered);
                                                            }));
+                return;
             }
 
             // Overwrites whatever the caller put in the event args, so OK always reports true.

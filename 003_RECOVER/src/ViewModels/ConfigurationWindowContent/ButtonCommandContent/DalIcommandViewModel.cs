@@ -208,10 +208,9 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent
           }
           else
           {
-            // Saves the typed value before the box is cleared so it comes back next time.
-            // Convert.ToInt32 throws on non-numeric text, so an invalid entry stops the setter
-            // before the box is disabled or cleared.
-            if (CommandX1Text != "") { CommandX1TextLastUsedValue = Convert.ToInt32(CommandX1Text); }
+            // Saves the typed value before the box is cleared so it comes back next time; text
+            // that is no number keeps the value saved before.
+            if (int.TryParse(CommandX1Text, out var lastX1)) { CommandX1TextLastUsedValue = lastX1; }
             CommandX1Enabled = false;
             CommandX1Text = "";
           }
@@ -240,7 +239,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent
           {
             // Same remember-then-clear rule as X1. With an initial last-used value of 0, X2
             // reopens at 0 until something else is saved.
-            if (CommandX2Text != "") { CommandX2TextLastUsedValue = Convert.ToInt32(CommandX2Text); }
+            if (int.TryParse(CommandX2Text, out var lastX2)) { CommandX2TextLastUsedValue = lastX2; }
             CommandX2Enabled = false;
             CommandX2Text = "";
           }
@@ -267,7 +266,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent
 
           else
           {
-            if (CommandY1Text != "") { CommandY1TextLastUsedValue = Convert.ToInt32(CommandY1Text); }
+            if (int.TryParse(CommandY1Text, out var lastY1)) { CommandY1TextLastUsedValue = lastY1; }
             CommandY1Enabled = false;
             CommandY1Text = "";
           }

@@ -11,6 +11,7 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Resources;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
 
@@ -261,11 +262,13 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent
             RefreshFilesList();
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void RefreshFilesList()
         {
-            // A new collection is assigned instead of clearing the old one, so the binding is
-            // notified through the ProfilesList property.
-            ProfilesList = new ObservableCollection<string>();
+            // A new collection is filled and then assigned, so the binding is notified through
+            // the ProfilesList property and never sees a collection change off the UI thread.
+            // Watcher events run one refresh at a time.
+            var profiles = new ObservableCollection<string>();
             int counter = 0;
             try
             {
@@ -276,16 +279,17 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent
                             .ToArray())
                 {
                     counter++;
-                    bool contains = ProfilesList.Contains(fi.Name);
+                    bool contains = profiles.Contains(Path.GetFileNameWithoutExtension(fi.Name));
 
                     if (fi != null && !contains)
                     {
-                        ProfilesList.Add(Path.GetFileNameWithoutExtension(fi.Name));
+                        profiles.Add(Path.GetFileNameWithoutExtension(fi.Name));
                     }
                 }
             }
             catch (Exception)
             { }
+            ProfilesList = profiles;
         }
 
         #endregion *** Public Methods ***
@@ -955,7 +959,14 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent
                                     }
                                     sw.Close();
                                 }
-                                catch { }
+                                catch
+                                {
+                                    var rm = new ResourceManager("RECOVER.Languages.Language",
+                                    System.Reflection.Assembly.GetExecutingAssembly());
+                                    string title = rm.GetString("Error", TranslationSource.Instance.CurrentCulture);
+                                    string message = rm.GetString("SaveToFileError", TranslationSource.Instance.CurrentCulture);
+                                    Application.Current.Windows.OfType<MetroWindow>().FirstOrDefault(x => x.IsActive)?.ShowMessageAsync(title, message);
+                                }
                             }
                         }
                     }

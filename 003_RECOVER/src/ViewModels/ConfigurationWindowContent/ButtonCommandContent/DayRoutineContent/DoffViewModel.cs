@@ -445,9 +445,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
             UCData.EnableDisableAllPoints(false);
             UCData.EnableDisableAllConnectors(false);
 
-            // The guard is still set here, so UpdateDiagram does nothing and the imported axis is
-            // kept.
-            LightSensorDependence = true;
+            // The caller has set LightSensorDependence, and the axis with it, before the import.
             // Needs at least three imported nodes; node 2 is the start of the constant section
             // that UpdateValue also edits.
             DoffEonSensorDependenceSensor =

@@ -783,7 +783,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
             if (IsLoading) return;
             MaxPointLimit();
 
-            if (ExpertModusDiagrams)
+            if (ExpertModusDiagrams && !LightSensorDependence)
             {
                 return;
             }
@@ -1118,9 +1118,9 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
                                 zaehler++;
                                 if (second != 100000) { add = false; }
 
-                                // The search also stops near the end of the list, so the chosen
-                                // "next" value may still be the marker.
-                                if (zaehler + 2 >= _pPsorted.Count - 1) { add = false; }
+                                // The search stops at the end of the list, so with no real value
+                                // left the chosen "next" value is still the marker.
+                                if (zaehler >= _pPsorted.Count) { add = false; }
                             } while (add == true);
 
                             // If no real value follows, the line is drawn down to 0 at the right
@@ -1150,7 +1150,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
                                 zaehler++;
                                 if (second != 100000) { add = false; }
 
-                                if (zaehler + 2 >= _pPsorted.Count - 1) { add = false; }
+                                if (zaehler >= _pPsorted.Count) { add = false; }
                             } while (add == true);
 
                             if (second == 100000)
@@ -1178,7 +1178,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
                                 zaehler++;
                                 if (second != 100000) { add = false; }
 
-                                if (zaehler + 2 >= _pPsorted.Count - 1) { add = false; }
+                                if (zaehler >= _pPsorted.Count) { add = false; }
                             } while (add == true);
 
                             if (second == 100000)
@@ -1207,7 +1207,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
 
                                 if (second != 100000) add = false;
 
-                                if (zaehler + 2 >= _pPsorted.Count - 1) add = false;
+                                if (zaehler >= _pPsorted.Count) add = false;
 
                             } while (add == true);
 
@@ -1287,7 +1287,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
                                 zaehler++;
                                 if (second != 100000) { add = false; }
 
-                                if (zaehler + 2 >= _pPsorted2.Count - 1) { add = false; }
+                                if (zaehler >= _pPsorted2.Count) { add = false; }
                             } while (add == true);
 
                             if (second == 100000)
@@ -1315,7 +1315,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
                                 zaehler++;
                                 if (second != 100000) { add = false; }
 
-                                if (zaehler + 2 >= _pPsorted2.Count - 1) { add = false; }
+                                if (zaehler >= _pPsorted2.Count) { add = false; }
                             } while (add == true);
 
                             if (second == 100000)
@@ -1343,7 +1343,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
                                 zaehler++;
                                 if (second != 100000) { add = false; }
 
-                                if (zaehler + 2 >= _pPsorted2.Count - 1) { add = false; }
+                                if (zaehler >= _pPsorted2.Count) { add = false; }
                             } while (add == true);
 
                             if (second == 100000)
@@ -1370,7 +1370,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
                                 xSecond = _pPsorted2[zaehler].X;
                                 zaehler++;
                                 if (second != 100000) { add = false; }
-                                if (zaehler + 2 >= _pPsorted2.Count - 1) { add = false; }
+                                if (zaehler >= _pPsorted2.Count) { add = false; }
                             } while (add == true);
 
                             if (second == 100000)
