@@ -41,7 +41,7 @@ namespace DayRoutine
         }
 
         /// <summary> Raised when a drag ends; OldValueX and NewValueX tell where the node went </summary>
-        public event Action<bool> IsDragginIsDraggingCompleted;
+        public event Action<bool> IsDraggingCompleted;
 
         /// <summary> Raised when a node was added or deleted; NewValueX is -1 then </summary>
         public event Action<bool> NewPointWasCreatedOrDeleted;
@@ -342,7 +342,7 @@ namespace DayRoutine
             node.ZindexBinding = 1;
             NewValueX = node.X;
             SortNodes();
-            IsDragginIsDraggingCompleted?.Invoke(true);
+            IsDraggingCompleted?.Invoke(true);
         }
 
         /// <summary> Adds a node where the user clicked, when new points are allowed </summary>

@@ -11,7 +11,7 @@ namespace RECOVER.Infrastructure
     /// <summary> A view model whose dialog closes with a result </summary>
     public interface ICloseableT
     {
-        event EventHandler<RequestCloseEventArgs> RequeRequestClosestCloseEventArgs;
+        event EventHandler<RequestCloseEventArgs> RequestClose;
     }
 
     /// <summary> The result a dialog closes with </summary>

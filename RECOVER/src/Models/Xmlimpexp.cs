@@ -344,7 +344,7 @@ namespace RECOVER.Models
                 }
                 // The policy check runs after loading is switched off.
                 buttons[i].DayRoutine.Dn.IsLoading = false;
-                buttons[i].DayRoutine.Dn.CheckPolitic();
+                buttons[i].DayRoutine.Dn.ApplyEditingMode();
             }
             else
             {

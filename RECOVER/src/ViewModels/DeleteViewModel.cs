@@ -22,7 +22,7 @@ namespace RECOVER.ViewModels
             NoButton = new RelayCommand(param => InvokeRequestCloseDialog(new RequestCloseEventArgs(false)));
         }
 
-        public event EventHandler<RequestCloseEventArgs> RequeRequestClosestCloseEventArgs;
+        public event EventHandler<RequestCloseEventArgs> RequestClose;
 
         /// <summary>
         /// The handler is copied into a local first, so an unsubscribe between the null check and
@@ -30,7 +30,7 @@ namespace RECOVER.ViewModels
         /// </summary>
         private void InvokeRequestCloseDialog(RequestCloseEventArgs e)
         {
-            EventHandler<RequestCloseEventArgs> handler = RequeRequestClosestCloseEventArgs;
+            EventHandler<RequestCloseEventArgs> handler = RequestClose;
             handler?.Invoke(this, e);
 
             // Set after the event fires, so handlers still see the previous DialogResult while

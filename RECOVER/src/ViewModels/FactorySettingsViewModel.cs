@@ -15,7 +15,7 @@ namespace RECOVER.ViewModels
 {
     /// <summary>
     /// Dialog view model that resets the device at DevicePath to factory settings on a background
-    /// worker, then raises RequeRequestClosestCloseEventArgs with the outcome in DialogResult.
+    /// worker, then raises RequestClose with the outcome in DialogResult.
     /// </summary>
     public sealed class FactorySettingsViewModel : ViewModelBase, ICloseableT
     {
@@ -75,7 +75,7 @@ namespace RECOVER.ViewModels
             }
         }
 
-        public event EventHandler<RequestCloseEventArgs> RequeRequestClosestCloseEventArgs;
+        public event EventHandler<RequestCloseEventArgs> RequestClose;
 
 
         /// <summary>
@@ -135,7 +135,7 @@ namespace RECOVER.ViewModels
         /// </summary>
         private void CloseWindow(RequestCloseEventArgs e)
         {
-            RequeRequestClosestCloseEventArgs?.Invoke(this, e);
+            RequestClose?.Invoke(this, e);
             DialogResult = e.DialogResult;
         }
 
@@ -166,7 +166,7 @@ namespace RECOVER.ViewModels
         private void InvokeRequestCloseDialog(RequestCloseEventArgs e)
         {
             e.DialogResult = false;
-            RequeRequestClosestCloseEventArgs?.Invoke(this, e);
+            RequestClose?.Invoke(this, e);
 
             DialogResult = e.DialogResult;
         }

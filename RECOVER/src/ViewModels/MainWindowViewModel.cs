@@ -1655,7 +1655,7 @@ namespace RECOVER.ViewModels
         /// <summary>
         /// Manages device change events and task refreshing when device changed
         /// </summary>
-        private void function1()
+        private void RescanDevices()
         {
             // The flag stays false for the whole rescan, so arrival and removal events that come
             // in during this time start no further threads.
@@ -1671,11 +1671,11 @@ namespace RECOVER.ViewModels
         }
 
         /// <summary>
-        /// Starts event identification with function1
+        /// Starts event identification with RescanDevices
         /// </summary>
         private void DeviceEventIdentification()
         {
-            th = new Thread(new ThreadStart(function1));
+            th = new Thread(new ThreadStart(RescanDevices));
             th.Start();
         }
 

@@ -47,7 +47,7 @@ namespace RECOVER.ViewModels
 
         public string DevicePath { get; set; }
 
-        public event EventHandler<RequestCloseEventArgs> RequeRequestClosestCloseEventArgs;
+        public event EventHandler<RequestCloseEventArgs> RequestClose;
 
         public ICommand RenameCloseCommand { get; private set; }
 
@@ -136,7 +136,7 @@ namespace RECOVER.ViewModels
 
             // Copying the handler to a local keeps the null check and the call on the same
             // delegate if a subscriber detaches meanwhile.
-            var handler = RequeRequestClosestCloseEventArgs;
+            var handler = RequestClose;
             handler?.Invoke(this, e);
             this.DialogResult = e.DialogResult;
         }
@@ -146,7 +146,7 @@ namespace RECOVER.ViewModels
             // Forces a false result regardless of what the caller passed, so Cancel can never
             // report success.
             e.DialogResult = false;
-            var handler = RequeRequestClosestCloseEventArgs;
+            var handler = RequestClose;
             if (handler != null)
                 handler(this, e);
             this.DialogResult = e.DialogResult;

@@ -11,7 +11,7 @@ namespace RECOVER.Views
             InitializeComponent();
             Loaded += (s, e) =>
             {
-                if (DataContext is ICloseableT closeable) closeable.RequeRequestClosestCloseEventArgs += (_, __) => Close();
+                if (DataContext is ICloseableT closeable) closeable.RequestClose += (_, __) => Close();
             };
         }
     }

@@ -22,7 +22,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent
             this.NoButton = new RelayCommand(param => this.InvokeRequestCloseDialog(new RequestCloseEventArgs(false)));
         }
 
-        public event EventHandler<RequestCloseEventArgs> RequeRequestClosestCloseEventArgs;
+        public event EventHandler<RequestCloseEventArgs> RequestClose;
 
         /// <summary>
         /// The close event is raised before DialogResult is set, so subscribers read the result
@@ -30,7 +30,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent
         /// </summary>
         private void InvokeRequestCloseDialog(RequestCloseEventArgs e)
         {
-            var handler = RequeRequestClosestCloseEventArgs;
+            var handler = RequestClose;
             if (handler != null)
                 handler(this, e);
             this.DialogResult = e.DialogResult;

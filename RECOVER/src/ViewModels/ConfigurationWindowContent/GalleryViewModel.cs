@@ -26,7 +26,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent
             GalleryCancel = new RelayCommand(param => Close(false));
         }
 
-        public event EventHandler<RequestCloseEventArgs> RequeRequestClosestCloseEventArgs;
+        public event EventHandler<RequestCloseEventArgs> RequestClose;
 
         public List<GalleryItem> GalleryItems { get; }
 
@@ -45,7 +45,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent
         private void Close(bool result)
         {
             DialogResult = result && GallerySelectedItem.ImagePath != null;
-            RequeRequestClosestCloseEventArgs?.Invoke(this, new RequestCloseEventArgs(DialogResult.Value));
+            RequestClose?.Invoke(this, new RequestCloseEventArgs(DialogResult.Value));
         }
     }
 }

@@ -22,7 +22,7 @@ namespace RECOVER.Views.ConfigurationWindowContent
             Loaded += (s, e) => {
                 if (DataContext is ICloseableT)
                 {
-                    (DataContext as ICloseableT).RequeRequestClosestCloseEventArgs += (_, __) => Close();
+                    (DataContext as ICloseableT).RequestClose += (_, __) => Close();
                 }
             };
         }

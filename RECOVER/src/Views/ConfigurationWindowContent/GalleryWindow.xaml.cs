@@ -22,7 +22,7 @@ namespace RECOVER.Views.ConfigurationWindowContent
             this.Loaded += (s, e) => {
                 if (this.DataContext is ICloseableT)
                 {
-                    (this.DataContext as ICloseableT).RequeRequestClosestCloseEventArgs += (_, __) => this.Close();
+                    (this.DataContext as ICloseableT).RequestClose += (_, __) => this.Close();
                 }
             };
         }

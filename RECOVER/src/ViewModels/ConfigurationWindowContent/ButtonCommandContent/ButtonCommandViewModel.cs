@@ -146,7 +146,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent
 
     /// <summary>
     /// View model of the rename dialog; the OK and cancel commands both close it through
-    /// RequeRequestClosestCloseEventArgs and reflect the outcome in DialogResult.
+    /// RequestClose and reflect the outcome in DialogResult.
     /// </summary>
     public class ProfileRenameWindowViewModel : ViewModelBase, ICloseableT
     {
@@ -182,7 +182,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent
             }
         }
 
-        public event EventHandler<RequestCloseEventArgs> RequeRequestClosestCloseEventArgs;
+        public event EventHandler<RequestCloseEventArgs> RequestClose;
 
         public System.Windows.Input.ICommand NameProfileCloseCommand { get; set; }
 
@@ -289,7 +289,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent
 
             // Copied to a local before invoking, so a handler unsubscribed on another thread
             // cannot cause a null call.
-            EventHandler<RequestCloseEventArgs> handler = RequeRequestClosestCloseEventArgs;
+            EventHandler<RequestCloseEventArgs> handler = RequestClose;
             handler?.Invoke(this, e);
 
             // Read back after the handlers run, so a subscriber that changes e.DialogResult
@@ -303,7 +303,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent
         private void InvokeRequestCloseDialog(RequestCloseEventArgs e)
         {
             e.DialogResult = false;
-            EventHandler<RequestCloseEventArgs> handler = RequeRequestClosestCloseEventArgs;
+            EventHandler<RequestCloseEventArgs> handler = RequestClose;
             handler?.Invoke(this, e);
 
             DialogResult = e.DialogResult;

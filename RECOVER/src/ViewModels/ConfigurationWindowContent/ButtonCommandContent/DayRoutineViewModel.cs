@@ -575,7 +575,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent
                     // empty.
                     Dn.IsLoading = true;
                     Dn.LightSensorDependence = ntccheck;
-                    Dn.CheckPolitic();
+                    Dn.ApplyEditingMode();
                     var defaultlst = new List<NodesPositions>[6];
                     defaultlst[0] = new List<NodesPositions>();
                     defaultlst[1] = new List<NodesPositions>();

@@ -12,7 +12,7 @@ namespace RECOVER.Views.ConfigurationWindowContent.ButtonCommandContent
             Loaded += (s, e) =>
             {
                 if (DataContext is ICloseableT closeable)
-                    closeable.RequeRequestClosestCloseEventArgs += (_, __) => Close();
+                    closeable.RequestClose += (_, __) => Close();
             };
         }
     }

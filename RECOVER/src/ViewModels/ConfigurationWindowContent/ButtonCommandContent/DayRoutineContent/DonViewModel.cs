@@ -197,17 +197,17 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
             LightSensorDependence = false;
             // Dragging a point and creating or deleting one both run the same handler for each
             // diagram, so both changes lead to the same refresh.
-            UCData[0].IsDragginIsDraggingCompleted += DonViewModel_IsDragginIsDraggingCompletedBrightness;
-            UCData[1].IsDragginIsDraggingCompleted += DonViewModel_IsDragginIsDraggingCompletedColor2200K;
-            UCData[2].IsDragginIsDraggingCompleted += DonViewModel_IsDragginIsDraggingCompletedColor2700K;
-            UCData[3].IsDragginIsDraggingCompleted += DonViewModel_IsDragginIsDraggingCompletedColor6500K;
-            UCData[4].IsDragginIsDraggingCompleted += DonViewModel_IsDragginIsDraggingCompletedColorBlue;
+            UCData[0].IsDraggingCompleted += DonViewModel_IsDraggingCompletedBrightness;
+            UCData[1].IsDraggingCompleted += DonViewModel_IsDraggingCompletedColor2200K;
+            UCData[2].IsDraggingCompleted += DonViewModel_IsDraggingCompletedColor2700K;
+            UCData[3].IsDraggingCompleted += DonViewModel_IsDraggingCompletedColor6500K;
+            UCData[4].IsDraggingCompleted += DonViewModel_IsDraggingCompletedColorBlue;
 
-            UCData[0].NewPointWasCreatedOrDeleted += DonViewModel_IsDragginIsDraggingCompletedBrightness;
-            UCData[1].NewPointWasCreatedOrDeleted += DonViewModel_IsDragginIsDraggingCompletedColor2200K;
-            UCData[2].NewPointWasCreatedOrDeleted += DonViewModel_IsDragginIsDraggingCompletedColor2700K;
-            UCData[3].NewPointWasCreatedOrDeleted += DonViewModel_IsDragginIsDraggingCompletedColor6500K;
-            UCData[4].NewPointWasCreatedOrDeleted += DonViewModel_IsDragginIsDraggingCompletedColorBlue;
+            UCData[0].NewPointWasCreatedOrDeleted += DonViewModel_IsDraggingCompletedBrightness;
+            UCData[1].NewPointWasCreatedOrDeleted += DonViewModel_IsDraggingCompletedColor2200K;
+            UCData[2].NewPointWasCreatedOrDeleted += DonViewModel_IsDraggingCompletedColor2700K;
+            UCData[3].NewPointWasCreatedOrDeleted += DonViewModel_IsDraggingCompletedColor6500K;
+            UCData[4].NewPointWasCreatedOrDeleted += DonViewModel_IsDraggingCompletedColorBlue;
 
             DayRoutineDonContentProgressRingVisibleAndActive = false;
             DayRoutineDonContentEnabled = true;
@@ -271,7 +271,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
             {
                 _expertmodusdiagrams = value;
                 NotifyPropertyChanged("ExpertModusDiagrams");
-                CheckPolitic();
+                ApplyEditingMode();
             }
         }
 
@@ -295,7 +295,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
             {
                 _lightsensordependence = value;
                 NotifyPropertyChanged("LightSensorDependence");
-                CheckPolitic();
+                ApplyEditingMode();
             }
         }
 
@@ -452,7 +452,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
         /// are editable. Only expert mode with the sensor lets the user add brightness points and
         /// move them in X. Without expert mode, only Y moves are allowed.
         /// </summary>
-        public void CheckPolitic()
+        public void ApplyEditingMode()
         {
             // Set for the whole mode switch, so rebuilding nodes here does not start the drag
             // handlers.
@@ -642,14 +642,14 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
 
         /// <summary>
         /// Replaces all diagrams with the given data. It expects at least five lists. The last
-        /// array entry is never read, because ConvertHmvvvVtoNodePosition stops before it.
+        /// array entry is never read, because ConvertHourMinuteValueToNodePosition stops before it.
         /// </summary>
         public void LoadConfiguration(List<NodesPositions>[] dataList)
         {
             IsLoading = true;
             // The caller's array is stored by reference, not copied.
             DefaultColorDataSet = dataList;
-            ConvertHmvvvVtoNodePosition();
+            ConvertHourMinuteValueToNodePosition();
 
             RefreshPreviewDiagram();
             MaxPointLimit();
@@ -665,9 +665,9 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
             IsLoading = true;
             DefaultDon();
             IsLoading = true;
-            ConvertHmvvvVtoNodePosition();
+            ConvertHourMinuteValueToNodePosition();
             IsLoading = true;
-            // Setting this runs CheckPolitic, which rebuilds the preview and the brightness nodes
+            // Setting this runs ApplyEditingMode, which rebuilds the preview and the brightness nodes
             // for the mode without the sensor.
             LightSensorDependence = false;
             MaxPointLimit();
@@ -720,7 +720,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
         /// Rebuilds every diagram from DefaultColorDataSet. All six diagrams are cleared first, but
         /// only the first Length - 1 lists are turned back into nodes.
         /// </summary>
-        private void ConvertHmvvvVtoNodePosition()
+        private void ConvertHourMinuteValueToNodePosition()
         {
             for (int i = 0; i < UCData.Length; i++)
             {
@@ -778,7 +778,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
         /// channels, so a brightness edit is not passed on to them. In the other modes, moving a
         /// brightness point moves the matching channel points.
         /// </summary>
-        private void DonViewModel_IsDragginIsDraggingCompletedBrightness(bool value)
+        private void DonViewModel_IsDraggingCompletedBrightness(bool value)
         {
             if (IsLoading) return;
             MaxPointLimit();
@@ -796,7 +796,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
         /// In expert mode, a channel edit changes the colour preview and, without the sensor, the
         /// derived brightness curve. Outside expert mode only the point limits are updated.
         /// </summary>
-        private void DonViewModel_IsDragginIsDraggingCompletedColor2200K(bool value)
+        private void DonViewModel_IsDraggingCompletedColor2200K(bool value)
         {
             if (IsLoading) return;
             if (ExpertModusDiagrams)
@@ -806,7 +806,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
             MaxPointLimit();
         }
 
-        private void DonViewModel_IsDragginIsDraggingCompletedColor2700K(bool value)
+        private void DonViewModel_IsDraggingCompletedColor2700K(bool value)
         {
             if (IsLoading) return;
             if (ExpertModusDiagrams)
@@ -816,7 +816,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
             MaxPointLimit();
         }
 
-        private void DonViewModel_IsDragginIsDraggingCompletedColor6500K(bool value)
+        private void DonViewModel_IsDraggingCompletedColor6500K(bool value)
         {
             if (IsLoading) return;
             if (ExpertModusDiagrams)
@@ -825,7 +825,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
             }
             MaxPointLimit();
         }
-        private void DonViewModel_IsDragginIsDraggingCompletedColorBlue(bool value)
+        private void DonViewModel_IsDraggingCompletedColorBlue(bool value)
         {
             if (IsLoading) return;
             if (ExpertModusDiagrams)
