@@ -1192,7 +1192,7 @@ namespace RECOVER.ViewModels
                                 }
                                 break;
                             case "v3":
-                                if (firmwareVersion < (double)2.1)
+                                if (firmwareVersion < 2.1)
                                 {
                                     title = rm.GetString("Error", TranslationSource.Instance.CurrentCulture);
                                     message = rm.GetString("InvalidFirmwareVersionForConfiguration", TranslationSource.Instance.CurrentCulture) + "\n";

@@ -404,9 +404,9 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent
         public static System.Windows.Media.Color ChangeColorBrightness(byte r, byte g, byte b, float correctionFactor)
         {
             var color = System.Drawing.Color.FromArgb(r, g, b);
-            float red = (float)color.R;
-            float green = (float)color.G;
-            float blue = (float)color.B;
+            float red = color.R;
+            float green = color.G;
+            float blue = color.B;
 
             if (correctionFactor < 0)
             {
