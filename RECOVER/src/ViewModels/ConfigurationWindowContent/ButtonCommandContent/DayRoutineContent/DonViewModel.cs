@@ -1594,8 +1594,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
             double t2 = maxY - minY;
             double faktor = t2 / t1;
             double t3 = xPos - minX;
-            double y = faktor * t3 + minY;
-            return y;
+            return faktor * t3 + minY;
         }
 
         #endregion Methods
