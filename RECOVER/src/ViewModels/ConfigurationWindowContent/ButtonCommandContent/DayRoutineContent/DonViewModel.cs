@@ -736,7 +736,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
                     // / 1440 gives X = 325.
                     double minutesToHorizont =
                         (DefaultColorDataSet[j][i].Hour * 60 + DefaultColorDataSet[j][i].Minutes);
-                    double x = minutesToHorizont * 1200 / UCData[j].XaxisMaxValue;
+                    double x = minutesToHorizont * AreaWidth / UCData[j].XaxisMaxValue;
                     // Scales the value to pixel height. For example, 50 on a Y axis with maximum
                     // 100 and height 140 gives Y = 70.
                     double y = DefaultColorDataSet[j][i].Value * UCData[j].AreaHeight / UCData[j].YaxisMaxValue;
@@ -1128,7 +1128,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
                             if (second == 100000)
                             {
                                 second = 0;
-                                xSecond = 1200;
+                                xSecond = AreaWidth;
                             }
 
                             var value = CalculateValueWithoutPoint(xFirst, xSecond, first, second, _pPsorted[i].X);
@@ -1156,7 +1156,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
                             if (second == 100000)
                             {
                                 second = 0;
-                                xSecond = 1200;
+                                xSecond = AreaWidth;
                             }
 
                             var value = CalculateValueWithoutPoint(xFirst, xSecond, first, second, _pPsorted[i].X);
@@ -1184,7 +1184,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
                             if (second == 100000)
                             {
                                 second = 0;
-                                xSecond = 1200;
+                                xSecond = AreaWidth;
                             }
 
                             var value = CalculateValueWithoutPoint(xFirst, xSecond, first, second, _pPsorted[i].X);
@@ -1214,7 +1214,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
                             if (second == 100000)
                             {
                                 second = 0;
-                                xSecond = 1200;
+                                xSecond = AreaWidth;
                             }
 
                             var value = CalculateValueWithoutPoint(xFirst, xSecond, first, second, _pPsorted[i].X);
@@ -1293,7 +1293,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
                             if (second == 100000)
                             {
                                 second = 0;
-                                xSecond = 1200;
+                                xSecond = AreaWidth;
                             }
 
                             var value = CalculateValueWithoutPoint(xFirst, xSecond, first, second, _pPsorted2[i].X);
@@ -1321,7 +1321,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
                             if (second == 100000)
                             {
                                 second = 0;
-                                xSecond = 1200;
+                                xSecond = AreaWidth;
                             }
 
                             var value = CalculateValueWithoutPoint(xFirst, xSecond, first, second, _pPsorted2[i].X);
@@ -1349,7 +1349,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
                             if (second == 100000)
                             {
                                 second = 0;
-                                xSecond = 1200;
+                                xSecond = AreaWidth;
                             }
 
                             var value = CalculateValueWithoutPoint(xFirst, xSecond, first, second, _pPsorted2[i].X);
@@ -1376,7 +1376,7 @@ namespace RECOVER.ViewModels.ConfigurationWindowContent.ButtonCommandContent.Day
                             if (second == 100000)
                             {
                                 second = 0;
-                                xSecond = 1200;
+                                xSecond = AreaWidth;
                             }
 
                             var value = CalculateValueWithoutPoint(xFirst, xSecond, first, second, _pPsorted2[i].X);
