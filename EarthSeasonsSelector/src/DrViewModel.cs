@@ -9,7 +9,7 @@ using EarthSeasonsSelector.DiagramDiagram;
 namespace EarthSeasonsSelector
 {
     /// <summary>
-    /// View model of the year diagram (dr.xaml): the year as a circle, 1 January at the top and
+    /// View model of the year diagram (MainWindow.xaml): the year as a circle, 1 January at the top and
     /// running clockwise. Node 0 is the centre; nodes 1 to 6 are the season dates on the circle,
     /// each joined to the centre, so the circle falls into six seasons. Dragging a date node moves
     /// it along the circle and changes its date.
